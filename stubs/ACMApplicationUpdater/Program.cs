@@ -1,0 +1,9 @@
+namespace ACMApplicationUpdater
+{
+    internal static class Program
+    {
+        private static void Main(string[] args)
+        {
+        }
+    }
+}
