@@ -21,6 +21,7 @@ namespace DorveTra
     using DorveTra.Common;
     using DorveTra.GUIHelpers;
     using DorveTra.MCE;
+    using Logger = DorveTra.Common.Logger;
     using DorveTra.ViewModel.Monitors;
     using ACMWorkflowCLIWrapper;
     using VideoWallUtilityCLIWrapper;

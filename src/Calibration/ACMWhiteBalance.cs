@@ -4,7 +4,6 @@ using System.ComponentModel;
 using DorveTra.CalibrationArguments;
 using DorveTra.UserControls;
 using DorveTra.ViewModel;
-using DorveTra.ViewModel.LFD;
 using DorveTra.ViewModel.Monitors;
 using DorveTra.ViewModel.PictureSettings;
 using ACMWorkflowCLIWrapper;

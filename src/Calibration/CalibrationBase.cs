@@ -4,7 +4,6 @@ using DorveTra.Common;
 using DorveTra.GUIHelpers;
 using DorveTra.UserControls;
 using DorveTra.ViewModel;
-using DorveTra.ViewModel.LFD;
 using ACMWorkflowCLIWrapper;
 using DorveTra.ViewModel.Monitors;
 

@@ -195,7 +195,7 @@ namespace DorveTra.Calibration
                         // white balance step, and SetMonitorStatusAfterCalibration adds "WB" to
                         // their label after gamma; every other monitor goes on to white balance.
                         if (monitor is ACMMonitorInfoModel
-                            && monitor.PictureSettingsObj.UniformitySelection == UniformityOption.None
+                            && monitor.PictureSettingsObj.UniformitySelection == UniformityOption.NotUse
                             && monitor.PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
                         {
                             isSkipWB = true;
@@ -276,7 +276,7 @@ namespace DorveTra.Calibration
             if (monitor.PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
             {
                 if (monitor is ACMMonitorInfoModel
-                  && monitor.PictureSettingsObj.UniformitySelection == UniformityOption.None
+                  && monitor.PictureSettingsObj.UniformitySelection == UniformityOption.NotUse
                   && monitor.PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
                 {
                     //If precondition for Auto calibration fails then skip calibration for this monitor.
@@ -347,7 +347,7 @@ namespace DorveTra.Calibration
             // These ACM monitors skipped the separate white balance step, so "WB" is recorded
             // along with the gamma tag.
             if (monitor is ACMMonitorInfoModel
-                 && monitor.PictureSettingsObj.UniformitySelection == UniformityOption.None
+                 && monitor.PictureSettingsObj.UniformitySelection == UniformityOption.NotUse
                  && monitor.PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
             {
                 indexOfParanthesis = monitor.LFDPropertyText.IndexOf(")");
@@ -469,7 +469,7 @@ namespace DorveTra.Calibration
         {
             if (LFDSettingsModel.Current.DisplayMonitor.PictureSettingsObj.WBSelection == WhiteBalanceOption.Use)
             {
-                if (LFDSettingsModel.Current.LuminanceSelection == LuminanceOption.Auto)
+                if (LFDSettingsModel.Current.LuminanceSelection == LuminanceOption.MaxPossibleMatching)
                 {
                     if (CalibrationModel.MaxLuminanceSupportedOnAll == int.MaxValue)
                     {

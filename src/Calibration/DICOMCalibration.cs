@@ -12,7 +12,7 @@ using DorveTra.ViewModel.Calibration;
 using DorveTra.ViewModel.PictureSettings;
 using System.Windows.Controls;
 using DorveTra.ViewModel;
-using TordeLio.CommonMiddleware.CommonUtility.Net;
+using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using System.Windows.Threading;
 
 namespace DorveTra.Calibration

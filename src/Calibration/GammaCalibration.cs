@@ -12,7 +12,7 @@ using DorveTra.ViewModel.Calibration;
 using DorveTra.ViewModel.PictureSettings;
 using System.Windows.Controls;
 using DorveTra.ViewModel;
-using TordeLio.CommonMiddleware.CommonUtility.Net;
+using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using System.Windows.Threading;
 
 namespace DorveTra.Calibration
@@ -102,11 +102,11 @@ namespace DorveTra.Calibration
             // cancelled.
             calibratingMonitor.CalibrationObj.IsGammaRunValidForICCProfile = false;
 
-            // An ACM monitor with uniformity on and the gamma curve selected uses the fast mode,
+            // An ACM monitor with uniformity off and the gamma curve selected uses the fast mode,
             // which also does white balance, so the targets are loaded even outside broadcasting
             // mode.
             if (calibratingMonitor is DorveTra.ViewModel.Monitors.ACMMonitorInfoModel &&
-                calibratingMonitor.PictureSettingsObj.UniformitySelection == DorveTra.Common.UniformitySelection.On &&
+                calibratingMonitor.PictureSettingsObj.UniformitySelection == DorveTra.Common.UniformityOption.NotUse &&
                 calibratingMonitor.PictureSettingsObj.GammaSelection == DorveTra.Common.GammaOption.GammaCurve)
             {
                 gammaCorrection.IsfastAlgo = true;
@@ -134,7 +134,7 @@ namespace DorveTra.Calibration
             // Stored on the monitor only after the user confirms, so a declined run does not
             // change the saved mode; the completed handler reads it from here.
             if (calibratingMonitor is DorveTra.ViewModel.Monitors.ACMMonitorInfoModel &&
-                calibratingMonitor.PictureSettingsObj.UniformitySelection == DorveTra.Common.UniformitySelection.On &&
+                calibratingMonitor.PictureSettingsObj.UniformitySelection == DorveTra.Common.UniformityOption.NotUse &&
                 calibratingMonitor.PictureSettingsObj.GammaSelection == DorveTra.Common.GammaOption.GammaCurve)
             {
                 calibratingMonitor.CalibrationObj.IsFastAlgo= true;

@@ -15,14 +15,13 @@ namespace DorveTra.Calibration
     using CalibratorUtilityCLIWrapper;
     using ACMWorkflowCLIWrapper;
     using VideoWallUtilityCLIWrapper;
-    using TordeLio.CommonMiddleware.CommonUtility.Net;
-    using DorveTra.UserControls.ColorControls.ViewModels;
+    using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 
     /// <summary>
     /// Runs one white-balance calibration for a front-end panel: the probe measurement runs on a
     /// background worker while a modal progress window blocks the calling thread.
     /// </summary>
-    public class NonACMWhiteBalance : CalibrationBase, DorveTra.Common.ICalibration
+    public class NonACMWhiteBalance : CalibrationBase, DorveTra.Calibration.ICalibration
     {
         /// <summary>
         /// Support level that marks a monitor as accepting the 0xC4 command; any other level falls

@@ -5,6 +5,7 @@ namespace DorveTra.Common
     /// </summary>
     public enum AutoCalibrationType
     {
+        eManual = 0x01,
         eCM5 = 0x02,
         eNonCM5 = 0x04,
         eNewMars = 0x08

@@ -39,7 +39,8 @@ namespace DorveTra.Common
         Calibrating = 2,
         Verifying = 3,
         Finalizing = 4,
-        Measuring = 5
+        Measuring = 5,
+        PlaceCalibrator = 6
     }
 
     public enum UniformityOption

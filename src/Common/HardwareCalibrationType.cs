@@ -48,6 +48,9 @@ namespace DorveTra.Common
         NOT_SUPPORTED = 0,
         MAC_PROTOCOL = 1,
         TIZEN_MAC_PROTOCOL = 2,
-        SERIAL_STM32_PROTOCOL = 3
+        SERIAL_STM32_PROTOCOL = 3,
+        MAC_PROTOCOL_UDE_B = 3,
+        MAC_PROTOCOL_TIZEN_B1B2B3 = 4,
+        MAC_PROTOCOL_TIZEN_REVB = 5
     }
 }

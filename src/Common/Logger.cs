@@ -1,6 +1,5 @@
 using System;
 using CommonUtilityCLIWrapper;
-using CommonUtilityCLIWrapper.Enums;
 
 namespace DorveTra.Common
 {

@@ -220,11 +220,11 @@ namespace DorveTra.Common
             try
             {
                 VideoWallUtilityCLIWrapper.CVideoWallUtility MSPUtilityObj = VideoWallUtilityCLIWrapper.CVideoWallUtility.GetInstance();
-                bool isMDC;
-                int board_type;
-                int framework;
-                int c4_platform;
-                int result = MSPUtilityObj.GetC4CmdData(id, out isMDC, out board_type, out framework, out c4_platform);
+                bool isMDC = false;
+                int board_type = 0;
+                int framework = 0;
+                int c4_platform = 0;
+                int result = MSPUtilityObj.GetC4CmdData(id, ref isMDC, ref board_type, ref framework, ref c4_platform);
                 // A nonzero result means success.
                 if (Convert.ToBoolean(result))
                 {

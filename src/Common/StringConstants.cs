@@ -49,6 +49,8 @@ namespace DorveTra.Common
         public static readonly string CONFIG_TOOLBAR = "ToolBar";
         public static readonly string CONFIG_NUC_DELTAE = "Configurations/NUCDeltaEYRatio/UseNUCDeltaERatio";
         public static readonly string CONFIG_NUC_YRATIO = "Configurations/NUCDeltaEYRatio/Y_Ratio";
+        public static readonly string CONFIG_GAMMA_DEFAULT = "GammaDefault";
+        public static readonly string CONFIG_GAMMA_VALUE_ELEMENT = "Value";
 
         public static readonly string MSGBOX_TXT_CLOSE_CURR_PROG = "This action will close the current program. Do you want to continue?";
         public static readonly string MSGBOX_WARNING_TXT = "Warning";
@@ -80,6 +82,8 @@ namespace DorveTra.Common
         public static readonly string SAVE_ON_NEW_WARNING = "Changes have been made to existing connection. Do you wish to save the changes before creating new connection?";
         public static readonly string SAVE_ON_OPEN_WARNING = "Changes have been made to existing connection. Do you wish to save the changes before opening an existing connection?";
         public static readonly string NOT_ENOUGH_SPACE_ON_DISK = "There is no enough space on disk to save";
+        public static readonly string NO_CALIBRATOR_DETECTED = "No Calibrators detected.";
+        public static readonly string SENSOR_MEASUREMENT_FAILED = "Sensor measurement failed.";
         public static readonly string FT_DEFAULT_TEXT = "This menu clear all of the Calibration data from the monitors. All settings except Calibration maintains the previous value.";
         public static readonly string FT_SEVERAL_MONITOR_WARNING = "Select only one monitor you want to fine-tune manually. Now several monitors are selected on the right area";
         public static readonly string FT_NO_MONITOR_WARNING = "Select only one monitor you want to fine-tune manually. Now no monitor is selected on the right area";
@@ -93,6 +97,7 @@ namespace DorveTra.Common
         public static readonly string ONE_DECIMAL_PLACE_FORMAT = "0.0";
 
         public static readonly string UNIQUE_STRING_TOKEN = " ";
+        public static readonly int DEFAULT_DISPLAY_MODE = -1;
     
         public static readonly string HELP_FILE_NAME = "Color Expert_UserGuide.pdf";
 

@@ -17,10 +17,9 @@ using ACMApplicationUpdater.Model;
 using VideoWallUtilityCLIWrapper;
 using System.Reflection;
 using ACMSWUpdateCLIWrapper;
-using DorveTra.ILayer;
 using System.Net.NetworkInformation;
 using System.Xml.Serialization;
-using TordeLio.CommonMiddleware.CommonUtility.Net;
+using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using System.Windows.Documents;
 using System.Xml.Linq;
 
@@ -85,7 +84,7 @@ namespace DorveTra.Common
 
         #region extension UIHelpers
         // walks up the visual tree to obtain the nearest ancestor of the given type
-        public static T FindAncestor<T>(DependencyObject dependencyObject) where T : DependencyObject
+        public static T FindAncestor<T>(this DependencyObject dependencyObject) where T : DependencyObject
         {
             DependencyObject target = dependencyObject;
             do

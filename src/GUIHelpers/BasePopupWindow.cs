@@ -1,6 +1,6 @@
 namespace DorveTra.GUIHelpers
 {
-    using TordeLio.CommonMiddleware.CommonUtility.Net;
+    using QuavilorVD.CommonMiddleware.CommonUtility.Net;
     using System.Windows;
     using System.Windows.Input;
 
@@ -57,6 +57,19 @@ namespace DorveTra.GUIHelpers
                     }
                 }
             };
+        }
+
+        /// <summary>
+        /// Titles and sizes the popup. The derived popups lay out their own buttons, so the
+        /// caption, the two flags, the button flags and the button captions are not used.
+        /// </summary>
+        protected BasePopupWindow(string caption, string title, double width, double height, bool flag1, bool flag2, Helpers buttons, ResizeMode resizeMode, string okText = "OK", string cancelText = "Cancel")
+            : this()
+        {
+            this.Title = title;
+            this.Width = width;
+            this.Height = height;
+            this.ResizeMode = resizeMode;
         }
 
         private void HandleEsc(object sender, KeyEventArgs e)

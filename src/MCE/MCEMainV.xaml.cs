@@ -58,7 +58,7 @@ namespace DorveTra.MCE
 
             // Config supplies the default port and the AutoSaveGain and AutoSaveImage switches. It
             // is written back on close.
-            SaveFile.Read(Environment.CurrentDirectory, @"Config.xml", out Config);
+            SaveFile.Read(Environment.CurrentDirectory, @"Config.xml", ref Config);
             txtPort.Text = Config.Port.ToString();
 
             Server.Accepted += new Device.SocketServer.ClientIpHandler(Server_Accepted);
@@ -339,27 +339,27 @@ namespace DorveTra.MCE
                 // whether the series name is GENOA.
                 if (monitor.IsFutureMarsModel)
                 {
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain, out rGainRet, false, false);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain, out gGainRet, false, false);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain, out bGainRet, false, false);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain, ref rGainRet, false, false);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain, ref gGainRet, false, false);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain, ref bGainRet, false, false);
                 }
                 else if (monitor.SeriesName == "NOVATEK2014")
                 {
 
                     // NOVATEK2014 panels take the gain offset by 50: a requested 100 is sent as
                     // 150.
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain + 50, out rGainRet, false, false);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain + 50, out gGainRet, false, false);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain + 50, out bGainRet, false, false);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain + 50, ref rGainRet, false, false);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain + 50, ref gGainRet, false, false);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain + 50, ref bGainRet, false, false);
                 }
                 else
                 {
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain, out rGainRet, true, isFutureMars);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain, out gGainRet, true, isFutureMars);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain, out bGainRet, true, isFutureMars);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain, ref rGainRet, true, isFutureMars);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain, ref gGainRet, true, isFutureMars);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain, ref bGainRet, true, isFutureMars);
                 }
                 // Backlight is written the same way for every model.
-                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, json_item.BackLight, out backlightRet, true, isFutureMars);
+                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, json_item.BackLight, ref backlightRet, true, isFutureMars);
 
                 videoWall.SetMonitorSelected(monitor.VideoWallDataIndex, false);
 
@@ -766,24 +766,24 @@ namespace DorveTra.MCE
 
                 if (monitor.IsFutureMarsModel)
                 {
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain, out rGainRet, false, false);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain, out gGainRet, false, false);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain, out bGainRet, false, false);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain, ref rGainRet, false, false);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain, ref gGainRet, false, false);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain, ref bGainRet, false, false);
                 }
                 else if (monitor.SeriesName == "NOVATEK2014")
                 {                    
                     // NOVATEK2014 takes the gain offset by 50, as in the phone path.
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain + 50, out rGainRet, false, false);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain + 50, out gGainRet, false, false);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain + 50, out bGainRet, false, false);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain + 50, ref rGainRet, false, false);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain + 50, ref gGainRet, false, false);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain + 50, ref bGainRet, false, false);
                 }
                 else
                 {
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain, out rGainRet, true, isFutureMars);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain, out gGainRet, true, isFutureMars);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain, out bGainRet, true, isFutureMars);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain, ref rGainRet, true, isFutureMars);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain, ref gGainRet, true, isFutureMars);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain, ref bGainRet, true, isFutureMars);
                 }
-                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, data.Backlight, out backlightRet, true, isFutureMars);
+                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, data.Backlight, ref backlightRet, true, isFutureMars);
 
 
                 videoWall.SetMonitorSelected(monitor.VideoWallDataIndex, false);
@@ -902,7 +902,7 @@ namespace DorveTra.MCE
             {
                 sbtStatus.DataContext = "Load file : " + dlg.FileName;
                 List<DataModel.MainData> lstData = new List<DataModel.MainData>();
-                SaveFile.Read(dlg.FileName, out lstData);
+                SaveFile.Read(dlg.FileName, ref lstData);
                 if (lstData != null)
                 {
                     dgMain.ItemsSource = lstData;

@@ -217,7 +217,7 @@ namespace DorveTra.UserControls
                 // On success, currentVersion receives the formatted newer version and
                 // latestVersion the running version. The CurrentVersion and LastVersion bindings
                 // display them in that order.
-                if (UIHelpers.GetNewVersionDetails(currentVersion, out downloadURL, out latestVersion, out versionFile))
+                if (UIHelpers.GetNewVersionDetails(currentVersion, ref downloadURL, ref latestVersion, ref versionFile))
                 {
                     _downloadURL = downloadURL;
                     currentVersion = UIHelpers.FormatVersion(latestVersion);

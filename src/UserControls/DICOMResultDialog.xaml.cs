@@ -1,6 +1,4 @@
 using DorveTra.ViewModel.Calibration;
-using DorveTra.ViewModel.ContrastCheck;
-using DorveTra.ViewModel.Luminance;
 using ACMWorkflowCLIWrapper;
 using System.Windows;
 using System.Windows.Controls;
@@ -65,7 +63,7 @@ namespace DorveTra.UserControls
         }
         private void Export_Click(object sender, RoutedEventArgs e)
         {
-            Calibration.CalibrationMethods.Current.CalibResultDlg.GetResult();
+            DorveTra.Calibration.CalibrationMethods.Current.CalibResultDlg.GetResult();
         }
     }
 }

@@ -1,6 +1,5 @@
 using DorveTra.Common;
 using DorveTra.GUIHelpers;
-using DorveTra.ServicesProvider;
 using DorveTra.ViewModel;
 using DorveTra.ViewModel.FineTune;
 using DorveTra.ViewModel.Monitors;
@@ -80,7 +79,7 @@ namespace DorveTra.UserControls
                 if (FineTuneModel.GetSelectedMonitor(ref selectedMonitor) && selectedMonitor != null)
                 {
                     bool eepromApplyEnabled = false;
-                    if (LFDSettingsModel.Current.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                    if (LFDSettingsModel.Current.EepromApply == EepromApplyCurrentAllSource.AllSource)
                     {
                         eepromApplyEnabled = true;
                     }
@@ -145,9 +144,9 @@ namespace DorveTra.UserControls
             }
 
             /// <summary>
-            /// ACM monitors reset through the CM5 call, flagged from EepromSrcType. Other monitors
-            /// use the non-CM5 call, flagged from EepromApply, which is the property the Apply to
-            /// radio buttons set.
+            /// ACM monitors reset through the CM5 call, other monitors through the non-CM5 call.
+            /// Both are flagged from EepromApply, which is the property the Apply to radio buttons
+            /// set.
             /// </summary>
             public void fineTuneBackgroundWorker_ResetCalibration(object sender, DoWorkEventArgs e)
             {
@@ -155,7 +154,7 @@ namespace DorveTra.UserControls
                 LFDSettingsModel model = LFDSettingsModel.Current;
                 MonitorInfoModel selectedMonitor = null;
                 bool AssetManagement = false;
-                if (model.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                if (model.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
                     AssetManagement = true;
                 }
@@ -499,7 +498,7 @@ namespace DorveTra.UserControls
                 bool isEepromApplyChecked = false;
                 int errResult = NumericConstants.FineTuneErrValue;
                 LFDSettingsModel lfdSettingsModel = LFDSettingsModel.Current;
-                if (lfdSettingsModel.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                if (lfdSettingsModel.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
                     isEepromApplyChecked = true;
                 }
@@ -558,7 +557,7 @@ namespace DorveTra.UserControls
                 bool isEepromApplyChecked = false;
                 int errResult = NumericConstants.FineTuneErrValue;
                 LFDSettingsModel lfdSettingsModel = LFDSettingsModel.Current;
-                if (lfdSettingsModel.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                if (lfdSettingsModel.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
                     isEepromApplyChecked = true;
                 }
@@ -626,7 +625,7 @@ namespace DorveTra.UserControls
                 bool isEepromApplyChecked = false;
                 int errResult = NumericConstants.FineTuneErrValue;
                 LFDSettingsModel lfdSettingsModel = LFDSettingsModel.Current;
-                if (lfdSettingsModel.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                if (lfdSettingsModel.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
                     isEepromApplyChecked = true;
                 }
@@ -696,7 +695,7 @@ namespace DorveTra.UserControls
                 bool isEepromApplyChecked = false;
                 int errResult = NumericConstants.FineTuneErrValue;
                 LFDSettingsModel lfdSettingsModel = LFDSettingsModel.Current;
-                if (lfdSettingsModel.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                if (lfdSettingsModel.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
                     isEepromApplyChecked = true;
                 }
@@ -730,7 +729,7 @@ namespace DorveTra.UserControls
                 bool isEepromApplyChecked = false;
                 int errResult = NumericConstants.FineTuneErrValue;
                 LFDSettingsModel lfdSettingsModel = LFDSettingsModel.Current;
-                if (lfdSettingsModel.EepromSrcType == EepromApplyCurrentAllSource.AllSource)
+                if (lfdSettingsModel.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
                     isEepromApplyChecked = true;
                 }
@@ -1542,8 +1541,7 @@ namespace DorveTra.UserControls
         }
 
         /// <summary>
-        /// This sets EepromApply, which is read by the non-ACM reset path. The slider and remove
-        /// paths read EepromSrcType instead.
+        /// This sets EepromApply, which is read by the reset, slider and remove paths.
         /// </summary>
         private void radioButton1_Click(object sender, RoutedEventArgs e)
         {

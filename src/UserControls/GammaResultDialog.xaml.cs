@@ -1,10 +1,9 @@
 using DorveTra.Common;
-using DorveTra.Communications;
 using DorveTra.GUIHelpers;
 using DorveTra.ViewModel.Calibration;
 using DorveTra.ViewModel.Monitors;
 
-using MIMETOWorkflowCLIWrapper;
+using ACMWorkflowCLIWrapper;
 
 using Microsoft.Win32;
 
@@ -27,7 +26,7 @@ namespace DorveTra.UserControls
 
         /// <summary>
         /// Enable the ICC Profile Export Button when the following condition is satisfied:
-        /// ACMSG is connected and has succesfull Gamma measurement when Monitor Type == MIMETO and PictureSetting.GammaSelection = GammaCurve.
+        /// ACMSG is connected and has succesfull Gamma measurement when Monitor Type == ACM and PictureSetting.GammaSelection = GammaCurve.
         /// </summary>
         public bool EnableICCProfileExport
         {
@@ -36,7 +35,7 @@ namespace DorveTra.UserControls
                 // False whenever the monitor is null, as it always is after the default
                 // constructor.
                 bool enable = false;
-                if (currentMonitor != null && currentMonitor.MonitorType == MonitorTypeEnum.MIMETO
+                if (currentMonitor != null && currentMonitor.MonitorType == MonitorTypeEnum.ACM
                     && currentMonitor.CalibrationObj.IsGammaRunValidForICCProfile && currentMonitor.CalibrationObj.IsWBRunValidForICCProfile
                     && currentMonitor.PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
                 {

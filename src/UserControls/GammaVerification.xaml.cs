@@ -1,5 +1,4 @@
 using DorveTra.Common;
-using DorveTra.Configurations;
 using DorveTra.GUIHelpers;
 using DorveTra.ViewModel;
 

@@ -454,7 +454,7 @@ namespace DorveTra.UserControls
                 MonitorInfoModel selectedMon = null;
                 // This runs on a worker thread, so it only calls the wrapper and reads the
                 // selection. It does not touch the dialog.
-                bool hasValidMonitorSelection = DorveTra.ViewModel.FineTune.FineTuneModel.GetSelectedMonitor(out selectedMon);
+                bool hasValidMonitorSelection = DorveTra.ViewModel.FineTune.FineTuneModel.GetSelectedMonitor(ref selectedMon);
 
                 if (hasValidMonitorSelection == true)
                 {
@@ -482,7 +482,7 @@ namespace DorveTra.UserControls
 
                 MonitorInfoModel selectedMon = null;
                 LFDSettingsModel model = LFDSettingsModel.Current;
-                bool hasValidMonitorSelection = DorveTra.ViewModel.FineTune.FineTuneModel.GetSelectedMonitor(out selectedMon);
+                bool hasValidMonitorSelection = DorveTra.ViewModel.FineTune.FineTuneModel.GetSelectedMonitor(ref selectedMon);
 
                 if (hasValidMonitorSelection == true)
                 {
@@ -730,7 +730,7 @@ namespace DorveTra.UserControls
                         Int32 ROffsetValue = (Int32)MathHelpers.CalculateValueFromPercentage(model.DisplayMonitor.FineTuneObj.ROffset, 
                                                                                              model.DisplayMonitor.PictureSettingsObj.MinManualCalibrationR, 
                                                                                              model.DisplayMonitor.PictureSettingsObj.MaxManualCalibrationR);
-                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 6, ROffsetValue, out err, false, model.DisplayMonitor.SeriesName == "GENOA");
+                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 6, ROffsetValue, ref err, false, model.DisplayMonitor.SeriesName == "GENOA");
 
                         Logger.Log("R offset change in percent: R:" + ROffsetValue
                                         + ", Updated R:" + err
@@ -742,12 +742,12 @@ namespace DorveTra.UserControls
                         // whatever the series name.
                         if(model.DisplayMonitor.IsFutureMarsModel)
                         {
-                           aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 6, (int)model.DisplayMonitor.FineTuneObj.ROffset, out err,false,false);
+                           aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 6, (int)model.DisplayMonitor.FineTuneObj.ROffset, ref err,false,false);
                         
                         }
                     else
                         {
-                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 6, (int)model.DisplayMonitor.FineTuneObj.ROffset, out err,false,model.DisplayMonitor.SeriesName=="GENOA");
+                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 6, (int)model.DisplayMonitor.FineTuneObj.ROffset, ref err,false,model.DisplayMonitor.SeriesName=="GENOA");
                         Logger.Log("R offset change: R:" + (int)model.DisplayMonitor.FineTuneObj.ROffset
                                                             + ", Updated R:" + err
                                                             + ",Series:" + model.DisplayMonitor.SeriesName, LoggingType.Info);
@@ -774,18 +774,18 @@ namespace DorveTra.UserControls
                         Int32 GOffsetValue = (Int32)MathHelpers.CalculateValueFromPercentage(model.DisplayMonitor.FineTuneObj.GOffset, 
                                                                                              model.DisplayMonitor.PictureSettingsObj.MinManualCalibrationG, 
                                                                                              model.DisplayMonitor.PictureSettingsObj.MaxManualCalibrationG);
-                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 7, GOffsetValue, out err, false, model.DisplayMonitor.SeriesName == "GENOA");
+                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 7, GOffsetValue, ref err, false, model.DisplayMonitor.SeriesName == "GENOA");
                     }
                     else
                     {
                         if(model.DisplayMonitor.IsFutureMarsModel)
                         {
-                            aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 7, (int)model.DisplayMonitor.FineTuneObj.GOffset, out err,false,false);
+                            aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 7, (int)model.DisplayMonitor.FineTuneObj.GOffset, ref err,false,false);
                         
                         }
                         else
                         {
-                         aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 7, (int)model.DisplayMonitor.FineTuneObj.GOffset, out err,false,model.DisplayMonitor.SeriesName=="GENOA");
+                         aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 7, (int)model.DisplayMonitor.FineTuneObj.GOffset, ref err,false,model.DisplayMonitor.SeriesName=="GENOA");
                         }
                     }
                     
@@ -810,18 +810,18 @@ namespace DorveTra.UserControls
                         Int32 BOffsetValue = (Int32)MathHelpers.CalculateValueFromPercentage(model.DisplayMonitor.FineTuneObj.BOffset, 
                                                                                              model.DisplayMonitor.PictureSettingsObj.MinManualCalibrationB, 
                                                                                              model.DisplayMonitor.PictureSettingsObj.MaxManualCalibrationB);
-                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 8, BOffsetValue, out err, false, model.DisplayMonitor.SeriesName == "GENOA");
+                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 8, BOffsetValue, ref err, false, model.DisplayMonitor.SeriesName == "GENOA");
                     }
                     else
                     {
                         if(model.DisplayMonitor.IsFutureMarsModel)
                         {
-                            aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 8, (int)model.DisplayMonitor.FineTuneObj.BOffset, out err,false,false);
+                            aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 8, (int)model.DisplayMonitor.FineTuneObj.BOffset, ref err,false,false);
                         
                         }
                         else
                         {
-                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 8, (int)model.DisplayMonitor.FineTuneObj.BOffset, out err,false,model.DisplayMonitor.SeriesName=="GENOA");
+                        aCMWorkflowCLIWrapper.HandleFineTuneSliders(false, 8, (int)model.DisplayMonitor.FineTuneObj.BOffset, ref err,false,model.DisplayMonitor.SeriesName=="GENOA");
                         }
                     }
                     

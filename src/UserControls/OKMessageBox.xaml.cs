@@ -1,6 +1,6 @@
 using System.Windows;
 using DorveTra.GUIHelpers;
-using DorveTra.GUIHelpers.ACMMessageBox;
+using static DorveTra.GUIHelpers.ACMMessageBox;
 
 namespace DorveTra.UserControls
 {

@@ -12,16 +12,14 @@ using DorveTra.GUIHelpers;
 using DorveTra.ViewModel;
 using System.Collections.Generic;
 using DorveTra.ViewModel.Monitors;
-using DorveTra.ViewModel.Settings;
 using DorveTra.Calibration;
 using DorveTra.ViewModel.Calibration;
-using DorveTra.ViewModel.ColorAdjustment;
 using DorveTra.ViewModel.PictureSettings;
 using Monitors = DorveTra.ViewModel.Monitors;
 
 
 using System.Runtime.Remoting;
-using MIMETOWorkflowCLIWrapper;
+using ACMWorkflowCLIWrapper;
 using System.Windows.Media.Effects;
 using System.Windows.Threading;
 
@@ -107,7 +105,7 @@ namespace DorveTra.UserControls
                     else
                     {
                         shouldCalibrate = false;
-                        MIMETOMessageBox.Show("The target Color temperature has changed. Please perform Max Possible Luminance measurement once again.", "Picture Settings");
+                        ACMMessageBox.Show("The target Color temperature has changed. Please perform Max Possible Luminance measurement once again.", "Picture Settings");
                     }
                 }
             }
@@ -122,8 +120,8 @@ namespace DorveTra.UserControls
             // also takes this branch, since 0 equals 0.
             if (LFDSettingsModel.Current.MonitorCollection.Count(m => m.MonitorStatus == Status.NotConnected) == LFDSettingsModel.Current.MonitorCollection.Count)
             {
-                MIMETOMessageBox.Show("At least one monitor should be connected in order to apply the settings. Please verify the monitors and try again.",
-                    "Error", MIMETOMessageBoxType.OK);
+                ACMMessageBox.Show("At least one monitor should be connected in order to apply the settings. Please verify the monitors and try again.",
+                    "Error", ACMMessageBoxType.OK);
             }
             else
             {
@@ -445,7 +443,7 @@ namespace DorveTra.UserControls
             ctChangeVal = false;
             if (CalibrationMethods.GetMaxLuminanceSupported() == false)
             {
-                MIMETOMessageBox.Show("Failed to determine the Maximum Possible Luminance.", StringConstants.ERROR_TEXT);
+                ACMMessageBox.Show("Failed to determine the Maximum Possible Luminance.", StringConstants.ERROR_TEXT);
                 CalibrationModel.ResetMaxLuminance();
             }            
         }
@@ -483,7 +481,7 @@ namespace DorveTra.UserControls
                 // Monitors of the displayed monitor's own type are matched by exact type. For any
                 // other display type, monitors are matched by their gamma correction setting
                 // instead, whatever their type.
-                if (LFDSettingsModel.Current.DisplayMonitor.GetType() == typeof(MIMETOMonitorInfoModel))
+                if (LFDSettingsModel.Current.DisplayMonitor.GetType() == typeof(ACMMonitorInfoModel))
                 {
                     monitors = LFDSettingsModel.Current.MonitorCollection.Where(m => m.IsMonitorSelected &&
                         m.GetType() == LFDSettingsModel.Current.DisplayMonitor.GetType());
@@ -577,7 +575,7 @@ namespace DorveTra.UserControls
         private void rdoGammaCurveNotUse_Checked(object sender, RoutedEventArgs e)
         {
             IEnumerable<Monitors.MonitorInfoModel> monitors = null;
-            if (LFDSettingsModel.Current.DisplayMonitor.GetType() == typeof(MIMETOMonitorInfoModel))
+            if (LFDSettingsModel.Current.DisplayMonitor.GetType() == typeof(ACMMonitorInfoModel))
             {
                 monitors = LFDSettingsModel.Current.MonitorCollection.Where(m => m.IsMonitorSelected &&
                     m.GetType() == LFDSettingsModel.Current.DisplayMonitor.GetType());
@@ -800,7 +798,7 @@ namespace DorveTra.UserControls
         private void rdoGammaCurve_Checked(object sender, RoutedEventArgs e)
         {
             IEnumerable<Monitors.MonitorInfoModel> monitors = null;
-            if (LFDSettingsModel.Current.DisplayMonitor.GetType() == typeof(MIMETOMonitorInfoModel))
+            if (LFDSettingsModel.Current.DisplayMonitor.GetType() == typeof(ACMMonitorInfoModel))
             {
                 monitors = LFDSettingsModel.Current.MonitorCollection.Where(m => m.IsMonitorSelected &&
                     m.GetType() == LFDSettingsModel.Current.DisplayMonitor.GetType());
@@ -848,10 +846,10 @@ namespace DorveTra.UserControls
 
         private void Grid_Loaded(object sender, RoutedEventArgs e)
         {
-            // Monitors of the non-MIMETO type always use the general control layout. Other
+            // Monitors of the non-ACM type always use the general control layout. Other
             // monitors follow the global picture mode, and the broadcasting mode is passed on as a
             // flag.
-            if (LFDSettingsModel.Current.DisplayMonitor is NonMIMETOMonitorInfoModel)
+            if (LFDSettingsModel.Current.DisplayMonitor is NonACMMonitorInfoModel)
             {
                 LFDSettingsModel.Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility =
                         DorveTra.Common.PictureSettingMode.General;

@@ -1,6 +1,6 @@
 using DorveTra.Common;
 using DorveTra.GUIHelpers;
-using TordeLio.CommonMiddleware.CommonUtility.Net;
+using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using System;
 using System.Windows;
 
@@ -97,12 +97,12 @@ namespace DorveTra.UserControls
                         StringConstants.CONFIG_SHOULD_RUN_GAMMAVERIFICATION_ELEMENT);
                     // Gamma verification is switched on by "1", while picture mode and the
                     // uniformity flags are switched on by "true".
-                    DorveTra.Common.UIHelpers.IsGammaVerification = gammaVerificationStatus == "1" ? GammaVerificationStatus.Use : GammaVerificationStatus.DontUse;
+                    DorveTra.Common.UIHelpers.IsGammaVerification = gammaVerificationStatus == "1" ? GammaVerificationStatus.Use : GammaVerificationStatus.NotUse;
 
                     //Picture Setting constant
                     var picturesetting = XMLHelper.SelectElement(doc, StringConstants.CONFIG_PICTUREMODE_ELEMENT);
                     var picturesettingStatus = XMLHelper.GetAttribute(picturesetting, StringConstants.CONFIG_PICTUREMODE_SETTINGS_ELEMENT);
-                    DorveTra.Common.UIHelpers.IsGeneralPictureMode = picturesettingStatus == "true" ? PictureSettingMode.General : PictureSettingMode.Expert;
+                    DorveTra.Common.UIHelpers.IsGeneralPictureMode = picturesettingStatus == "true" ? PictureSettingMode.General : PictureSettingMode.Broadcasting;
 
                     #region Uniformity Setting
 
@@ -113,11 +113,11 @@ namespace DorveTra.UserControls
                     var uniformityProceedStatus = XMLHelper.GetAttribute(uniformitysetting, StringConstants.CONFIG_UNIFORMITY_PROCEED_ATTRIB, null) == "true";
 
                     DorveTra.Common.UIHelpers.UniVerSetting = (uniformityVerificationStatus == true) 
-                        ? UniformityVerificationSetting.USE 
-                        : UniformityVerificationSetting.DONTUSE;
+                        ? UniformityVerificationSetting.Use 
+                        : UniformityVerificationSetting.NotUse;
                     DorveTra.Common.UIHelpers.UniProceedSetting = (uniformityProceedStatus == true)
-                       ? UniformityProceedSetting.FALSE
-                       : UniformityProceedSetting.TRUE;
+                       ? UniformityProceedSetting.Manual
+                       : UniformityProceedSetting.Auto;
 
                     #endregion
                 }
@@ -130,6 +130,24 @@ namespace DorveTra.UserControls
                 }
 
                 #endregion GammaVerification
+
+                #region VerifyLicense
+
+                try
+                {
+                    // The licence window is shown only when the value is "1"; a missing entry or
+                    // a read failure shows none.
+                    var verifyLicense = helper.GetXmlElementValue(StringConstants.CONFIG_CONFIGURATION + "/" + StringConstants.CONFIG_VERIFY_LICENSE, "value");
+                    if (verifyLicense == "1")
+                    {
+                        new License().ShowDialog();
+                    }
+                }
+                catch (Exception ex)
+                {
+                }
+
+                #endregion VerifyLicense
 
                 var updateConfig = XMLHelper.SelectElement(doc, StringConstants.CONFIG_UPDATECONFIG);
 

@@ -65,7 +65,7 @@ namespace DorveTra.UserControls
             {
                 ACMMessageBox.Show("Please connect a monitor first.", "Monitor Settings");
             }
-            else if (LFDSettingsModel.Current.VolumeApplyTo == MonitorsSelection.SelectedMonitors && 
+            else if (LFDSettingsModel.Current.VolumeApplyTo == MonitorsSelection.Selected && 
                 LFDSettingsModel.Current.MonitorCollection.Count(m => m.IsMonitorSelected) == 0)
             {
                 ACMMessageBox.Show("Please select a monitor.", "Monitor Settings");
@@ -186,7 +186,7 @@ namespace DorveTra.UserControls
                 // only when bShowMuteMsg is set; otherwise the label is left as it was.
                 foreach (MonitorInfoModel lfd in lfdSetting.MonitorCollection)
                 {
-                    if (lfd.MonitorStatus != Status.NotConnected && ((lfdSetting.VolumeApplyTo == MonitorsSelection.SelectedMonitors && lfd.IsMonitorSelected == true) ||
+                    if (lfd.MonitorStatus != Status.NotConnected && ((lfdSetting.VolumeApplyTo == MonitorsSelection.Selected && lfd.IsMonitorSelected == true) ||
                         lfdSetting.VolumeApplyTo == MonitorsSelection.All))
                     {
                         if (bShowVolumeMsg)

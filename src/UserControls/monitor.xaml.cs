@@ -7,8 +7,6 @@ using System;
 using System.Globalization;
 using CalibratorUtilityCLIWrapper;
 using MACProtocolCLIWrapper;
-using CommonUtility.Net.Models;
-using DorveTra.EventMessages;
 
 namespace DorveTra.UserControls
 {

@@ -181,7 +181,7 @@ namespace DorveTra.ViewModel
             var xUniElement = QuavilorVD.CommonMiddleware.CommonUtility.Net.XMLHelper.SelectElement(xDoc, StringConstants.CONFIG_UNIFORMITY_ELEMENT);
             var isUniUsed = UIHelpers.UniVerSetting == UniformityVerificationSetting.Use ? true : false;
             QuavilorVD.CommonMiddleware.CommonUtility.Net.XMLHelper.SetAttribute(xUniElement, StringConstants.CONFIG_UNIFORMITY_VER_ATTRIB, isUniUsed);
-            var IsProceedOnFail = UIHelpers.UniProceedSetting == UniformityProceedSetting.Yes ? true : false;
+            var IsProceedOnFail = UIHelpers.UniProceedSetting == UniformityProceedSetting.Manual ? true : false;
             QuavilorVD.CommonMiddleware.CommonUtility.Net.XMLHelper.SetAttribute(xUniElement, StringConstants.CONFIG_UNIFORMITY_PROCEED_ATTRIB, IsProceedOnFail);
 
             xDoc.Save(configXML.FilePath);

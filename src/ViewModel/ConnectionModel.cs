@@ -1046,7 +1046,7 @@ namespace DorveTra.ViewModel
                     {
                         bAnyConnected = true;
                         // The monitor type is asked for only for connected monitors.
-                        monitor.MonitorType = m_objWorkflow.GetIsMonitorCM5(monitor.VideoWallDataIndex) == true ? MonitorTypeEnum.CM5 : MonitorTypeEnum.CM4;
+                        monitor.MonitorType = m_objWorkflow.GetIsMonitorCM5(monitor.VideoWallDataIndex) == true ? MonitorTypeEnum.ACM : MonitorTypeEnum.NonACM;
                     }
                     else
                     {

@@ -3,7 +3,7 @@ using ACMWorkflowCLIWrapper;
 using System;
 using System.Windows;
 using System.Windows.Input;
-using static DorveTra.Common;
+using DorveTra.Common;
 
 namespace DorveTra.ViewModel
 {

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
-using static DorveTra.Common;
+using DorveTra.Common;
 using DorveTra.ViewModel.Monitors;
 
 namespace DorveTra.ViewModel

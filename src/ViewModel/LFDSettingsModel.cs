@@ -1,4 +1,4 @@
-using TordeLio.CommonMiddleware.CommonUtility.Net;
+using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -438,10 +438,10 @@ namespace DorveTra.ViewModel
                                 }
                                 break;
                         }
-                        if (PictureSettings.Instance != null)
+                        if (UserControls.PictureSettings.Instance != null)
                         {
                             DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility = PictureSettingMode.General;
-                            DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(PictureSettings.Instance,false);
+                            DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(UserControls.PictureSettings.Instance,false);
                         }
                     }
                 }
@@ -514,13 +514,13 @@ namespace DorveTra.ViewModel
                                 }
                                 break;
                         }
-                        if (PictureSettings.Instance != null)
+                        if (UserControls.PictureSettings.Instance != null)
                         {
                             // This is true only in Broadcasting mode, and the mode itself is also
                             // copied onto the monitor's settings.
                             bool broadCasteModeCtrlVisibility = ((UIHelpers.IsGeneralPictureMode == PictureSettingMode.Broadcasting) ? true : false);
                             Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility = UIHelpers.IsGeneralPictureMode;
-                            DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(PictureSettings.Instance,broadCasteModeCtrlVisibility);
+                            DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(UserControls.PictureSettings.Instance,broadCasteModeCtrlVisibility);
                         }
                     }
                 }
@@ -530,7 +530,7 @@ namespace DorveTra.ViewModel
                     // monitor is shown instead.
                     DisplayMonitor = defaultMonitor;
                     Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility = PictureSettingMode.General;
-                    DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(PictureSettings.Instance,false);
+                    DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(UserControls.PictureSettings.Instance,false);
                 }
 
                 // update menu status accordingly
@@ -571,15 +571,15 @@ namespace DorveTra.ViewModel
                                     if ( DisplayMonitor.PictureSettingsObj.GammaSelection == GammaOption.GammaCurve
                                         && DisplayMonitor.PictureSettingsObj.GammaCurveStepValue != null 
                                         && DisplayMonitor.PictureSettingsObj.GammaCurveStepValue != 
-                                            StringConstants.CurveSteps.First() )
+                                            NumericConstants.ACMGammaCurveSteps.First() )
                                         {
                                         // Picture Settings UI uses the same data bindings for both General and Pic boost
                                         // So when Pic boost and MGA are not supported, then we are lighting up DarkScreenShowGamma radio button,
                                         // which should be actually lit-up only in the Pic Boost context.
                                         // So we allow binding to work, and then display the radio button by force (after clinet's request)
-                                        ( (MainWindow)Application.Current.MainWindow ).PictureSettingsControl.comboBoxGammaCurveSteps.SelectedValue = StringConstants.CurveSteps.First();
+                                        ( (MainWindow)Application.Current.MainWindow ).PictureSettingsControl.comboBoxGammaCurveSteps.SelectedValue = NumericConstants.ACMGammaCurveSteps.First();
                                         
-                                        Logger.Log ( "Gamma is changing to " + StringConstants.CurveSteps.First(), LoggingType.Info );
+                                        Logger.Log ( "Gamma is changing to " + NumericConstants.ACMGammaCurveSteps.First(), LoggingType.Info );
                                     }
                                 }
                                 if ( mgaSupport == TWO )
@@ -611,7 +611,7 @@ namespace DorveTra.ViewModel
                                         // A monitor already on the first curve step keeps it. Any
                                         // other step is replaced by the saved picture-boost
                                         // default.
-                                        if ( DisplayMonitor.PictureSettingsObj.GammaCurveStepValue != StringConstants.CurveSteps.First() )
+                                        if ( DisplayMonitor.PictureSettingsObj.GammaCurveStepValue != NumericConstants.ACMGammaCurveSteps.First() )
                                         {
                                             Logger.Log("Setting Gamma value.", LoggingType.Info);
                                             DisplayMonitor.PictureSettingsObj.GammaCurveStepValue 
@@ -655,7 +655,7 @@ namespace DorveTra.ViewModel
                 Logger.Log( "ResetDisplayMonitor : Creating default monitor.", LoggingType.Info );
                 DisplayMonitor = defaultMonitor;
                 Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility = PictureSettingMode.General;
-                DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(PictureSettings.Instance,false);
+                DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(UserControls.PictureSettings.Instance,false);
                 // If the default monitor sits at the non-ACM minimum colour temperature, it is
                 // raised to the default target.
                 if (Current.DisplayMonitor.PictureSettingsObj.TargetColorTemperature == NumericConstants.NonACMMinColorTemperature)
@@ -768,7 +768,7 @@ namespace DorveTra.ViewModel
 
         // for temporary access to PictureSettings control from UserControls.Calibration
         [XmlIgnore]
-        public static PictureSettings PictureSettingsControlReference { get; set; }
+        public static UserControls.PictureSettings PictureSettingsControlReference { get; set; }
 
         // for temporary access to Main window
         [XmlIgnore]

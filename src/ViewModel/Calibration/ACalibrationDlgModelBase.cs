@@ -1,7 +1,6 @@
 using DorveTra.Common;
 using DorveTra.UserControls;
 using DorveTra.ViewModel.Monitors;
-using CalibratorUtility;
 using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using System.Windows;
 

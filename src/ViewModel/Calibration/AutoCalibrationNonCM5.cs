@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using CalibratorUtility;
 
 
 namespace DorveTra.ViewModel.Calibration

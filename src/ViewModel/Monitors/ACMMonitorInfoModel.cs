@@ -43,7 +43,7 @@ namespace DorveTra.ViewModel.Monitors
                         bool temp = false;
                         // In this combination emulation runs before the gamma calibration. The
                         // gamma calibration follows whatever emulation returns.
-                        if (PictureSettingsObj.UniformitySelection == UniformitySelection.None && PictureSettingsObj.GammaSelection == GammaOption.GammaCurve && PictureSettingsObj.WBSelection == WhiteBalanceOption.Emulation)
+                        if (PictureSettingsObj.UniformitySelection == UniformityOption.NotUse && PictureSettingsObj.GammaSelection == GammaOption.GammaCurve && PictureSettingsObj.WBSelection == WhiteBalanceOption.Emulation)
                         {
                             temp = Emulate(calibratorID);
                         }
@@ -89,7 +89,7 @@ namespace DorveTra.ViewModel.Monitors
         {
             PictureSettingsObj.TargetLuminance = (int)CalibrationMethods.EmulationVal_LuminanceTarget;
             PictureSettingsObj.TargetColorTemperature = CalibrationMethods.EmulationVal_ColorTemperatureTarget;
-            if (this != null && PictureSettingsObj.UniformitySelection == UniformitySelection.None && PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
+            if (this != null && PictureSettingsObj.UniformitySelection == UniformityOption.NotUse && PictureSettingsObj.GammaSelection == GammaOption.GammaCurve)
             {
                 return true;
             }

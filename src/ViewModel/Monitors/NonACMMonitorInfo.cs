@@ -1,7 +1,5 @@
 using System;
 using DorveTra.Common;
-using DorveTra.ViewModel.LookUpTables;
-using DorveTra.ViewModel.Monitors.Filters;
 using DorveTra.ViewModel.PictureSettings;
 using System.Xml.Serialization;
 

@@ -314,6 +314,23 @@ namespace DorveTra.ViewModel.PictureSettings
         }
 
         /// <summary>
+        /// Gets & Sets the selection of the PIP/PBP flow layout grid.
+        /// </summary>
+        object _flowGridSelection;
+        public object FlowGridSelection
+        {
+            get
+            {
+                return _flowGridSelection;
+            }
+            set
+            {
+                _flowGridSelection = value;
+                OnPropertyChanged("FlowGridSelection");
+            }
+        }
+
+        /// <summary>
         /// Gets & Sets EnumWhiteBalance Enum value.
         /// </summary>
         WhiteBalanceOption _wbSelection = WhiteBalanceOption.Use;
