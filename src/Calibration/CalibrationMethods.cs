@@ -250,14 +250,14 @@ namespace DorveTra.Calibration
                     // The monitor chosen as the emulation source cannot be its own target; a null
                     // MonitorID is still treated as a target. The warning is shown only for a
                     // selected-monitor run, and a calibrate-all run skips that monitor silently.
-                    if (monitor.MonitorID != LFDSettingsModel.Current.MonitorIDSelected || monitor.MonitorID == null)
+                    if (monitor.MonitorID != monitor.PictureSettingsObj.MonitorIDSelected || monitor.MonitorID == null)
                     {
                         monitor.CalibrationObj.CalibratingType = CalibrationType.Emulation;
                         startCalibration(monitor);
                     }
                     else if (!calibrateAll)
                     {
-                        ACMMessageBox.Show(string.Format(CultureInfo.CurrentCulture, "The source and target monitors can not be same.\nSkipping calibration for monitor {0}", LFDSettingsModel.Current.MonitorIDSelected), "Emulation");
+                        ACMMessageBox.Show(string.Format(CultureInfo.CurrentCulture, "The source and target monitors can not be same.\nSkipping calibration for monitor {0}", monitor.PictureSettingsObj.MonitorIDSelected), "Emulation");
                     }
                     break;
                 case WhiteBalanceOption.Use:

@@ -469,7 +469,6 @@ namespace DorveTra.CommonControls
                     break;
 
             }
-            // Nothing in the XAML above subscribes this handler.
             e.Handled = true;
         }
 
