@@ -93,7 +93,8 @@ namespace AlbeRex.Tests
         {
             SocketServer server = new SocketServer();
             bool fileReceived = false, disconnected = false;
-            ManualResetEvent posDone = new ManualResetEvent(false);
+            ManualResetEvent accepted = new ManualResetEvent(false), posDone = new ManualResetEvent(false);
+            server.Accepted += ip => accepted.Set();
             server.ReceivedFile += (data, file) => fileReceived = true;
             server.Disconnected += ip => disconnected = true;
             server.ReqPos += () => posDone.Set();
@@ -103,10 +104,13 @@ namespace AlbeRex.Tests
             {
                 using (TcpClient client = Connect(port))
                 {
+                    // The server reads one frame a receive, so each frame is sent once the one before
+                    // it has been taken.
+                    Assert.True(accepted.WaitOne(5000), "the connection was not accepted");
                     NetworkStream stream = client.GetStream();
                     byte[] file = Frame(0x02, "{\"Length\":0}");
                     stream.Write(file, 0, file.Length);
-                    Thread.Sleep(500);
+                    Thread.Sleep(1000);
 
                     byte[] pos = { 0xAA, 0x03 };
                     stream.Write(pos, 0, pos.Length);
