@@ -471,6 +471,7 @@ namespace DorveTra.MCE
                 if (Config.AutoSaveGain)
                 {
                     string gainPath = Path.Combine(Environment.CurrentDirectory, "Gain");
+                    Directory.CreateDirectory(gainPath);
                     // File names run from two-digit year to seconds, so two saves within one
                     // second share a name.
                     SaveFile.Write(gainPath, DateTime.Now.ToString("yyMMddHHmmss") + ".gain", lstData);
@@ -634,6 +635,7 @@ namespace DorveTra.MCE
                     string fileName = DateTime.Now.ToString("yyMMddHHmmss") + ".png";
                     // The file goes into an Images folder under the working directory.
                     string destPath = Path.Combine(Path.Combine(Environment.CurrentDirectory, "Images"), fileName);
+                    Directory.CreateDirectory(Path.GetDirectoryName(destPath));
                     var bitmap = new System.Drawing.Bitmap(new System.IO.MemoryStream(bin.Clone() as byte[]));
                     bitmap.Save(destPath, ImageFormat.Png);
                 }

@@ -232,12 +232,9 @@ namespace DorveTra.ViewModel
 
                     if (!LFDSettingsModel.Current.IsUpdateFromConnectionTabBlocked)
                     {
-                       
-                        if (_cableConnection != value)
-                        {
-                            MDCUtilityCLIWrapper.MDCUtilityCLIWrapper mdcUtility = MDCUtilityCLIWrapper.MDCUtilityCLIWrapper.GetInstance();
-                            mdcUtility.DeleteAllConnections();
-                        }
+                        // The cable type has changed, so the connections made over the old one go.
+                        MDCUtilityCLIWrapper.MDCUtilityCLIWrapper mdcUtility = MDCUtilityCLIWrapper.MDCUtilityCLIWrapper.GetInstance();
+                        mdcUtility.DeleteAllConnections();
                         // Every monitor takes the new cable type, with the COM port or the IP to
                         // match, before the data is pushed to the video wall adapter.
                         ResetMonitorCableType();
