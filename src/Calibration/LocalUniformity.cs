@@ -118,15 +118,15 @@ namespace DorveTra.Calibration
             localUniformityData.Result = false;
             localUniformityData.RunVerification = (UIHelpers.UniVerSetting == UniformityVerificationSetting.Use) ? true : false;
             localUniformityData.IsProcedingManual = (UIHelpers.UniProceedSetting == UniformityProceedSetting.Manual)? true : false;
-            // The worker starts before the dialog is shown, so the dialog must be closed by the
-            // completed path and not by this method.
-            CalibrationBackgroundWorker.RunWorkerAsync(localUniformityData);
             UniformityDialog = new LocalUniformityDialog(calibratingMonitor);
             UniformityDialog.OnESCKeyPressed += new CalibrationBaseWindow.ESCKeyPressed(uniformity_Cancelled);
             UniformityDialog.OnEnterKeyPressed += new LocalUniformityDialog.EnterKeyPressed(uniformity_EnterKeyPressed);
             // Clears any earlier Esc state before ShowDialog, which blocks until the dialog
             // closes.
             ResetEscKeyPressed();
+            // The worker starts once the dialog is assigned and Esc is cleared, just before it is
+            // shown, so the dialog must be closed by the completed path and not by this method.
+            CalibrationBackgroundWorker.RunWorkerAsync(localUniformityData);
             UniformityDialog.ShowDialog();
             // Runs after the dialog closes, by which point the worker has written Result.
             setCalibrationResult(calibratingMonitor, localUniformityData.Result, "IsCalibratedForLU");

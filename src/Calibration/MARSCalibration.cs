@@ -61,11 +61,6 @@ namespace DorveTra.Calibration
                 return calibrationModel.Result;
             }
 
-            // The worker is started before the modal window is shown, so the result is read only
-            // after ShowDialog returns; this assumes the window is closed once the worker has
-            // finished.
-            CalibrationBackgroundWorker.RunWorkerAsync(calibrationModel);
-
             ConnectionModel.MeasureWindowInstance = new PostCalibrationScreen(calibratingMonitor, true);
             ConnectionModel.MeasureWindowInstance.OnProgressCancelClick += nonACM_Cancelled;
             ConnectionModel.SetWindowPosToMonitor(calibrationModel.MonitorIndex, ConnectionModel.MeasureWindowInstance, true);
@@ -74,6 +69,9 @@ namespace DorveTra.Calibration
             // from an earlier run cannot end this one.
             ResetCancelPressed();
             ResetCalibratorDisconnected();
+            // The worker is started only once the window is assigned and the flags are cleared,
+            // so the close event finds this window; the result is read after ShowDialog returns.
+            CalibrationBackgroundWorker.RunWorkerAsync(calibrationModel);
             ConnectionModel.MeasureWindowInstance.ShowDialog();
 
             // The result is stored whatever the status, but the measured values below are copied

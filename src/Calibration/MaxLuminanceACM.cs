@@ -271,8 +271,6 @@ namespace DorveTra.Calibration
 
             try
             {
-                CalibrationBackgroundWorker.RunWorkerAsync(model);
-
                 ConnectionModel.MeasureWindowInstance = new PostCalibrationScreen(monitor);
                 ConnectionModel.SetWindowPosToMonitor(model.MonitorIndex, ConnectionModel.MeasureWindowInstance, true);
 
@@ -301,6 +299,7 @@ namespace DorveTra.Calibration
                     ConnectionModel.MeasureWindowInstance.AllowsTransparency = true;
                 }
 
+                CalibrationBackgroundWorker.RunWorkerAsync(model);
                 ConnectionModel.MeasureWindowInstance.ShowDialog();
 
                 if (model.Result)
@@ -478,12 +477,11 @@ namespace DorveTra.Calibration
 
             ResetCancelPressed();
 
-            // The worker starts before the window is shown; the result is read after ShowDialog
-            // returns.
-            CalibrationBackgroundWorker.RunWorkerAsync(calibrationModel);
-
             ConnectionModel.MeasureWindowInstance = new PostCalibrationScreen(monitor);
             ConnectionModel.SetWindowPosToMonitor(calibrationModel.MonitorIndex, ConnectionModel.MeasureWindowInstance, true);
+            // The worker starts once the window is assigned, just before it is shown; the result
+            // is read after ShowDialog returns.
+            CalibrationBackgroundWorker.RunWorkerAsync(calibrationModel);
             ConnectionModel.MeasureWindowInstance.ShowDialog();
 
             if (calibrationModel.Result)

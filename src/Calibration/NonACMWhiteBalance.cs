@@ -93,9 +93,6 @@ namespace DorveTra.Calibration
             List<object> parameters = new List<object>();
             parameters.Add(calibratingMonitor);
             parameters.Add(calibNonCM5);
-            // This must come after isC4CommandSupported is set, because the getter picks the
-            // completion handler from that flag when the worker is built.
-            CalibrationBackgroundWorker.RunWorkerAsync(parameters);
 
             // Checking for C4_SUPPORTED
             if (this.isC4CommandSupported)
@@ -106,6 +103,10 @@ namespace DorveTra.Calibration
                 CalibrationBase.NucProgressDialog.IsCalibrationCompleted = false;
                 CalibrationBase.ResetCancelPressed();
                 CalibrationBase.NucProgressDialog.EnableVerification(true);
+                // This must come after isC4CommandSupported is set, because the getter picks the
+                // completion handler from that flag when the worker is built; it starts only once
+                // the dialog is assigned, so the completion finds this dialog.
+                CalibrationBackgroundWorker.RunWorkerAsync(parameters);
                 // Blocks until the dialog closes; the worker keeps running meanwhile.
                 CalibrationBase.NucProgressDialog.ShowDialog();
             }
@@ -120,6 +121,7 @@ namespace DorveTra.Calibration
                 ConnectionModel.SetWindowPosToMonitor(calibNonCM5.MonitorIndex, ConnectionModel.MeasureWindowInstance, true);
 
                 CalibrationBase.ResetCancelPressed();
+                CalibrationBackgroundWorker.RunWorkerAsync(parameters);
                 // Results are read after this modal call returns, so they hold whatever the worker
                 // had written by then.
                 ConnectionModel.MeasureWindowInstance.ShowDialog();

@@ -438,9 +438,6 @@ namespace DorveTra.ViewModel
             measureUniformityArguments.MeasuredDelta = 0;
             measureUniformityArguments.iLumPerc = 0;
             measureUniformityArguments.Result = 0;
-            // The worker is started before the dialog is shown, because ShowDialog blocks this
-            // method until the dialog closes.
-            MeasurementBackgroundWorker.RunWorkerAsync(measureUniformityArguments);
   
             // The dialog is kept in a static property, so uniformity_Cancelled can reach the one
             // currently open. Each run replaces it.
@@ -459,6 +456,9 @@ namespace DorveTra.ViewModel
             }
             UniformityDialog.OnESCKeyPressed += new CalibrationBaseWindow.ESCKeyPressed(uniformity_Cancelled);
             UniformityDialog.OnEnterKeyPressed += new LocalUniformityDialog.EnterKeyPressed(this.uniformity_EnterKeyPressed);
+            // The worker is started before the dialog is shown, because ShowDialog blocks this
+            // method until the dialog closes.
+            MeasurementBackgroundWorker.RunWorkerAsync(measureUniformityArguments);
             UniformityDialog.ShowDialog();            
         }
 
