@@ -720,6 +720,15 @@ namespace DorveTra.UserControls
         private void comboSelectedMonitorID_SelectionChanged(object sender, EventArgs e)
         {
             UpdateSourceProperties();
+            // The chosen emulation source is handed to every selected monitor, not only the
+            // displayed one. The list is refilled on each read, which clears the selection.
+            if (comboBoxSelectedMonitorID.SelectedItem != null)
+            {
+                foreach (Monitors.MonitorInfoModel monitor in LFDSettingsModel.Current.MonitorCollection.Where(m => m.IsMonitorSelected))
+                {
+                    monitor.PictureSettingsObj.MonitorIDSelected = (int)comboBoxSelectedMonitorID.SelectedItem;
+                }
+            }
         }
 
 
