@@ -198,9 +198,12 @@ namespace DorveTra.ViewModel
             get { return _firstMonitorPosition; }
             set
             {
+                bool positionChanged = _firstMonitorPosition != value;
                 _firstMonitorPosition = value;
                 OnPropertyChanged("FirstMonitorPosition");
                 if(!LFDSettingsModel.Current.IsUpdateFromConnectionTabBlocked) LFDSettingsModel.Current.IsAppDataChanged = true;
+                // A new first-monitor corner renumbers the wall from that corner.
+                if (positionChanged && !LFDSettingsModel.Current.IsUpdateFromConnectionTabBlocked) ResetStartingID();
             }
         }
 
@@ -777,9 +780,9 @@ namespace DorveTra.ViewModel
         }
 
         /// <summary>
-        /// Assigns monitor IDs in horizontal Z order from the top-left, whatever
-        /// FirstMonitorPosition holds. The collection must not hold more monitors than rows ×
-        /// columns, or the sequence index runs past the end.
+        /// Assigns monitor IDs in horizontal Z order from the corner FirstMonitorPosition holds.
+        /// The collection must not hold more monitors than rows × columns, or the sequence index
+        /// runs past the end.
         /// </summary>
         public static void CreateSequence()
         {
@@ -788,7 +791,7 @@ namespace DorveTra.ViewModel
 
 
 
-            monitorTraverser = new HorizontalZTraverser(LFDSettingsModel.Current.ConnectionObj.MatrixRows, LFDSettingsModel.Current.ConnectionObj.MatrixColumns, MonitorStartPosition.TopLeft);
+            monitorTraverser = new HorizontalZTraverser(LFDSettingsModel.Current.ConnectionObj.MatrixRows, LFDSettingsModel.Current.ConnectionObj.MatrixColumns, LFDSettingsModel.Current.ConnectionObj.FirstMonitorPosition);
             monitorSequence = monitorTraverser.GenerateTraversingSequence();
 
             int i = 0;
