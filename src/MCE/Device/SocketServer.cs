@@ -48,15 +48,14 @@ namespace DorveTra.MCE.Device
         #region SocketServer Function
         public void Start(string ip, int port)
         {
-            ListenManager = new Thread(x => Listen(ip, port));
+            IPAddress ipAd = IPAddress.Parse(ip);
+            IPEndPoint localEndPoint = new IPEndPoint(ipAd, port);
+            ListenManager = new Thread(x => Listen(localEndPoint));
             ListenManager.Start();
         }
 
-        private void Listen(string ip, int port)
+        private void Listen(IPEndPoint localEndPoint)
         {
-            IPAddress ipAd = IPAddress.Parse(ip);
-            IPEndPoint localEndPoint = new IPEndPoint(ipAd, port);
-
             Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 
             try
@@ -147,8 +146,8 @@ namespace DorveTra.MCE.Device
                             {
                                 if (BytesRead > 6) //길이 제외한 데이터가 있다
                                 {
-                                    Array.Copy(state.buffer, 6, jsonData, 0, BytesRead - 6);
-                                    alreadyRecived = BytesRead - 6;
+                                    Array.Copy(state.buffer, 6, jsonData, 0, Math.Min(len, BytesRead - 6));
+                                    alreadyRecived = Math.Min(len, BytesRead - 6);
 
                                     while (len > alreadyRecived)
                                     {
@@ -182,8 +181,8 @@ namespace DorveTra.MCE.Device
                             {
                                 if (BytesRead > 6) //길이 제외한 데이터가 있다
                                 {
-                                    Array.Copy(state.buffer, 6, jsonData, 0, BytesRead - 6);
-                                    alreadyRecived = BytesRead - 6;
+                                    Array.Copy(state.buffer, 6, jsonData, 0, Math.Min(len, BytesRead - 6));
+                                    alreadyRecived = Math.Min(len, BytesRead - 6);
 
                                     while (len > alreadyRecived)
                                     {
@@ -199,7 +198,9 @@ namespace DorveTra.MCE.Device
                             Android ReceivedData = JsonConvert.DeserializeObject<Android>(content);
                             int filelength = ReceivedData.Length;
                             byte[] ReceivedFiles = new byte[filelength];
-                            int alreadyRecived_file = 0;
+                            // Bytes after the frame in the same read are the start of the file.
+                            int alreadyRecived_file = Math.Max(0, Math.Min(filelength, BytesRead - 6 - len));
+                            state.buffer.Skip(6 + len).Take(alreadyRecived_file).ToArray().CopyTo(ReceivedFiles, 0);
                             Logger.Write("Server", "Recived", Logger.Level.Info, "Wait " + filelength + " Byte File");
                             if (filelength == 0)
                             {
