@@ -114,14 +114,23 @@ namespace ACMWorkflowCLIWrapper
             return ok;
         }
 
+        /// <summary>Zero targets keep the monitor's own white and luminance; a zero gamma is 2.2.</summary>
         public bool RunMGACalibration(int monitorIndex, int calibrator, double luminance, double colourTemp, double x, double y, double rGamma, double bGamma, double gGamma, bool applyAll, bool hdmiBlackLevel)
         {
             double[] target = Target(x, y, colourTemp);
             return Execute(RunKind.Mga, monitorIndex, calibrator, Parts.Picture | Parts.Curves, false, m =>
             {
                 m.HdmiBlackLevel = hdmiBlackLevel;
-                BalanceWhite(m, target, luminance, colourTemp);
-                FitChannelGammas(m, rGamma, gGamma, bGamma);
+                if (double.IsNaN(target[0]) && luminance <= 0)
+                {
+                    Reading own = Measure(m, m.State, 255, 255, 255);
+                    target = new[] { own.x, own.y };
+                }
+                else
+                {
+                    BalanceWhite(m, target, luminance, colourTemp);
+                }
+                FitChannelGammas(m, rGamma > 0 ? rGamma : 2.2, gGamma > 0 ? gGamma : 2.2, bGamma > 0 ? bGamma : 2.2);
                 Finish(m, target, colourTemp, luminance);
             });
         }
@@ -180,6 +189,15 @@ namespace ACMWorkflowCLIWrapper
             Fill(colourTemperatureResult, cct);
             if (ok)
             {
+                if (isFastAlgo)
+                {
+                    // The fast run also balanced white: its White Balance tab reverts the picture part.
+                    lock (backups)
+                    {
+                        Backup run = backups[RunKind.Gamma];
+                        backups[RunKind.AutoCalibrationNuc] = new Backup { Monitor = run.Monitor, State = run.State, Parts = Parts.Picture };
+                    }
+                }
                 averageGamma = gamma;
                 maximumDelta = delta;
                 if (isFastAlgo)

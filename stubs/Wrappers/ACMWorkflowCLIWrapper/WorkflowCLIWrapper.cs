@@ -148,12 +148,16 @@ namespace ACMWorkflowCLIWrapper
             if (m != null) m.SourceSet = true;
         }
 
-        /// <summary>Records the OSD state; 0 means there is nothing to restore later.</summary>
+        /// <summary>Sets the source OSD; 1 when that changed it (to restore later), 0 when it was already so.</summary>
         public int SourceOSDStatusChange(bool on, int videoWallIndex)
         {
             SimMonitor m = SimWall.Get(videoWallIndex);
-            if (m != null) m.SourceOsd = on;
-            return 0;
+            if (m == null || m.SourceOsd == on)
+            {
+                return 0;
+            }
+            m.SourceOsd = on;
+            return 1;
         }
 
         public bool IsHDMIBlackLevelSupport(int videoWallIndex)
@@ -203,11 +207,14 @@ namespace ACMWorkflowCLIWrapper
 
         #region Measurement
 
-        /// <summary>Reads what the monitor displays (its internal pattern, or the PC's white window).</summary>
-        public void MeasureMonitor(int videoWallIndex, int displayMode, bool flag)
+        /// <summary>
+        /// Reads, with the sensor of this device code, what the monitor the sensor rests on (the one
+        /// selected last) displays: its internal pattern, or the PC's white window.
+        /// </summary>
+        public void MeasureMonitor(int calibrator, int displayMode, bool flag)
         {
-            SimMonitor m = SimWall.Reachable(videoWallIndex);
-            if (m == null || calibratorDisconnected || !SimWall.SensorAttached)
+            SimMonitor m = SimWall.SensorMonitor;
+            if (m == null || !m.Reachable || calibratorDisconnected || !SimWall.SensorAttached || calibrator != SimWall.SensorCode)
             {
                 measuredX = measuredY = 0;
                 measuredLuminance = measuredTemp = -1;
@@ -245,19 +252,24 @@ namespace ACMWorkflowCLIWrapper
 
         #region Fine tune
 
-        /// <summary>Channel 0-2 R/G/B gain, 3 backlight, 4 contrast, 5 brightness, 6-8 R/G/B offset.</summary>
+        /// <summary>
+        /// Channel 0-2 R/G/B gain, 3 backlight, 4 contrast, 5 brightness, 6-8 R/G/B offset. A gain
+        /// is kept within the panel's gain range; result is the value kept.
+        /// </summary>
         public void HandleFineTuneSliders(bool flag, int channel, int value, ref int result, bool applyAll, bool seriesFlag)
         {
             foreach (SimMonitor m in SimWall.Monitors.Where(x => x.Selected && x.Verified))
             {
                 PictureState s = m.State;
-                if (channel >= 0 && channel <= 2) s.Gain[channel] = value;
+                int[] range = m.Profile.Gain;
+                int kept = value;
+                if (channel >= 0 && channel <= 2) s.Gain[channel] = kept = Math.Max(range[0], Math.Min(range[1], value));
                 else if (channel == 3) s.Backlight = value;
                 else if (channel == 4) s.Contrast = value;
                 else if (channel == 5) s.Brightness = value;
                 else if (channel >= 6 && channel <= 8) s.Offset[channel - 6] = value;
                 else continue;
-                result = value;
+                result = kept;
             }
         }
 
@@ -357,12 +369,12 @@ namespace ACMWorkflowCLIWrapper
             }
         }
 
-        /// <summary>Raw bytes, as the monitor reports them (a negative value wraps to 128-255).</summary>
+        /// <summary>Gains as kept; the rest as raw bytes, as the monitor reports them (a negative value wraps to 128-255).</summary>
         private static void Fill(FineTuneData data, PictureState s)
         {
-            data.rGain = (byte)s.Gain[0];
-            data.gGain = (byte)s.Gain[1];
-            data.bGain = (byte)s.Gain[2];
+            data.rGain = s.Gain[0];
+            data.gGain = s.Gain[1];
+            data.bGain = s.Gain[2];
             data.rOffset = (byte)s.Offset[0];
             data.gOffset = (byte)s.Offset[1];
             data.bOffset = (byte)s.Offset[2];
@@ -398,10 +410,10 @@ namespace ACMWorkflowCLIWrapper
             colourTemperature = Colour.XyToCct(x, y);
         }
 
-        /// <summary>Writes the targets and results of the selected (else the last calibrated) monitor.</summary>
+        /// <summary>Writes the targets and results of the last calibrated monitor (else the selected one).</summary>
         public void CreateICCProfile(string fileName)
         {
-            SimMonitor m = SimWall.Monitors.FirstOrDefault(x => x.Selected && x.Verified) ?? lastCalibrated;
+            SimMonitor m = lastCalibrated ?? SimWall.Monitors.FirstOrDefault(x => x.Selected && x.Verified);
             if (m == null)
             {
                 return;

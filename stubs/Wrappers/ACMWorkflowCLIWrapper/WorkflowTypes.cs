@@ -2,10 +2,13 @@
 // (fine-tune data, sensor codes, message and calibrator constants) for the simulated wall.
 namespace ACMWorkflowCLIWrapper
 {
-    /// <summary>Raw fine-tune values of one monitor, filled in place by the workflow.</summary>
+    /// <summary>
+    /// Fine-tune values of one monitor, filled in place by the workflow: the gains as the program
+    /// holds them (ACM 0-512), the others as raw bytes.
+    /// </summary>
     public class FineTuneData
     {
-        public byte rGain, gGain, bGain;
+        public int rGain, gGain, bGain;
         public byte rOffset, gOffset, bOffset;
         public byte Contrast, Brightness, Backlight;
     }

@@ -1,6 +1,5 @@
 // Stand-in for the maker's LAN firmware-update (MAC protocol) library. It answers from the
 // simulated RJ45 monitors of the wall and simulates the firmware update; nothing leaves the machine.
-using System.IO;
 using System.Linq;
 using System.Net;
 using WrapperSimulation;
@@ -35,7 +34,7 @@ namespace MACProtocolCLIWrapper
             {
                 return false;
             }
-            firmwareCode = m.Profile.FirmwareCode;
+            firmwareCode = m.FirmwareVersion;
             modelName = m.Profile.ModelName;
             firmware = m.FirmwareVersion;
             serialNumber = m.SerialNumber;
@@ -44,7 +43,7 @@ namespace MACProtocolCLIWrapper
 
         /// <summary>
         /// Succeeds when a verified RJ45 monitor has this IP and the file can be read; the new
-        /// firmware version is the file's name. Safe to call for several IPs at once.
+        /// firmware version is the package's (info.txt). Safe to call for several IPs at once.
         /// </summary>
         public bool UpdateLFDFirmware(int protocol, string ip, string firmwarePath, string currentVersion)
         {
@@ -60,7 +59,7 @@ namespace MACProtocolCLIWrapper
             }
             if (ok)
             {
-                m.Firmware = Path.GetFileNameWithoutExtension(firmwarePath);
+                m.Firmware = global::MDCUtilityCLIWrapper.MDCUtilityCLIWrapper.PackageVersion(firmwarePath) ?? m.Firmware;
             }
             return ok;
         }

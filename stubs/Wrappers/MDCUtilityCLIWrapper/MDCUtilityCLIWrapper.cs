@@ -101,7 +101,7 @@ namespace MDCUtilityCLIWrapper
 
         /// <summary>
         /// Succeeds for verified RS232 monitors when the firmware file can be read; the new
-        /// firmware version is the file's name.
+        /// firmware version is the package's (info.txt).
         /// </summary>
         public void STM32FWUpdate(string firmwarePath, List<UpdateMonitor> monitors)
         {
@@ -116,7 +116,7 @@ namespace MDCUtilityCLIWrapper
                 }
                 if (ok)
                 {
-                    m.Firmware = Path.GetFileNameWithoutExtension(firmwarePath);
+                    m.Firmware = PackageVersion(firmwarePath) ?? m.Firmware;
                 }
                 monitors[i].uploadFWSuccessful = ok ? 1 : 0;
                 monitors[i].updateSuccessful = ok;
@@ -136,6 +136,25 @@ namespace MDCUtilityCLIWrapper
             catch (System.Exception)
             {
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// The version a firmware package carries, read as the program reads it: "NAME number" in
+        /// info.txt two folders above the file gives "NAME-number". Null when there is none, and
+        /// the monitor keeps its version.
+        /// </summary>
+        internal static string PackageVersion(string path)
+        {
+            try
+            {
+                string info = File.ReadAllText(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(path)), "info.txt")).Trim();
+                int space = info.LastIndexOf(' ');
+                return space > 0 ? info.Substring(0, space).Trim() + "-" + info.Substring(space + 1) : null;
+            }
+            catch (System.Exception)
+            {
+                return null;
             }
         }
 

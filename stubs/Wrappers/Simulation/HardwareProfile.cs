@@ -2,9 +2,10 @@
 //
 // Default profile (every monitor, unless the optional settings file says otherwise):
 //   ACM panel, model name "SIM-ACM55", model code 0xA0 (160; GetModelCode reports "A0"),
-//   model number 60, firmware "SIM-1010" (firmware code "SIMACM"),
+//   model number 60, firmware "SIM-1010" (NAME-number, as the firmware-update list reads it),
 //   C4 record: flag true, v1 = 1 (board_type ACM), v2 = 0 (framework), v3 = 2 (mgaSupport),
 //   and 4 video sources (the GetC4CmdData return value).
+//   R/G/B gains 0-512, the program's ACM manual range (factory 256).
 //   Panel: primaries R 0.680/0.320, G 0.265/0.690, B 0.150/0.060, native white 0.3100/0.3300,
 //   450 cd/m² at full backlight, native gamma 2.35, contrast ratio 1200:1.
 // An ACM monitor is reported with MonitorData.m_IsACM = true, so the program builds its ACM model
@@ -30,13 +31,12 @@ namespace WrapperSimulation
         public int ModelCode = 0xA0;
         public int ModelNumber = 60;
         public string Firmware = "SIM-1010";
-        public string FirmwareCode = "SIMACM";
         public bool C4Flag = true;
         public int[] C4 = { 1, 0, 2 };
         public int VideoSources = 4;
         public bool HdmiBlackLevel = true;
         // Ranges: minimum, maximum, factory value.
-        public int[] Gain = { 0, 255, 255 };
+        public int[] Gain = { 0, 512, 256 };
         public int[] Offset = { -128, 127, 0 };
         public int[] Contrast = { 0, 100, 50 };
         public int[] Brightness = { 0, 100, 50 };

@@ -97,6 +97,8 @@ namespace WrapperSimulation
         public IPAddress Ip;
         public string Port;
         public bool Connected, Selected, Verified;
+        /// <summary>When the monitor was last selected (SimWall.Selections at that time).</summary>
+        public long SelectedAt;
         public bool PowerOn = true, Mute;
         public int PowerOnDelay, Volume = 10, Source = 33, RemoteControl = 1, LastKey = -1;
         public string Firmware;
@@ -204,6 +206,7 @@ namespace WrapperSimulation
         public static SimMonitor[] Monitors = new SimMonitor[0];
         public static int Rows, Columns;
         public static bool ShowIds, ShowIdsOnDisplay;
+        public static long Selections;
         public static CVideoWallUtility.MonitorUpdatedCallback MonitorUpdated;
         public static CVideoWallUtility.ShowProgressCallback ShowProgress;
 
@@ -222,7 +225,19 @@ namespace WrapperSimulation
 
         public static bool SensorAttached
         {
-            get { return global::CalibratorUtilityCLIWrapper.CalibratorUtilityCLIWrapper.GetInstance().GetCalibDeviceType() != 0; }
+            get { return SensorCode != 0; }
+        }
+
+        /// <summary>Device code of the attached (selected) sensor; 0 when there is none.</summary>
+        public static int SensorCode
+        {
+            get { return global::CalibratorUtilityCLIWrapper.CalibratorUtilityCLIWrapper.GetInstance().GetCalibDeviceType(); }
+        }
+
+        /// <summary>The monitor the sensor rests on: the one selected last (the program's display monitor).</summary>
+        public static SimMonitor SensorMonitor
+        {
+            get { return Monitors.Where(m => m.Selected).OrderBy(m => m.SelectedAt).LastOrDefault(); }
         }
 
         /// <summary>Reports the monitor through the registered monitor-update callback.</summary>

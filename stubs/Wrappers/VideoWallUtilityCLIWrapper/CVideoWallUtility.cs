@@ -150,9 +150,11 @@ namespace VideoWallUtilityCLIWrapper
             if (m != null) m.Connected = connected;
         }
 
+        /// <summary>A newly selected monitor becomes the last selected one, where the sensor rests.</summary>
         public void SetMonitorSelected(int vwIndex, bool selected)
         {
             SimMonitor m = SimWall.Get(vwIndex);
+            if (m != null && selected && !m.Selected) m.SelectedAt = ++SimWall.Selections;
             if (m != null) m.Selected = selected;
         }
 
