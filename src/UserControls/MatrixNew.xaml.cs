@@ -187,7 +187,7 @@ namespace DorveTra.UserControls
         private bool isDocked = false; //indicates video wall is in seperate window
         private void btnMaximize_Click(object sender, RoutedEventArgs e)
         {
-            RestoreVideoWall();
+            Restore();
         }
         #endregion maximize matrix
     }
