@@ -262,6 +262,10 @@ namespace DorveTra.UserControls
                         fineTuneDialog.be = fineTuneDialog.sldrBacklight.GetBindingExpression(DorveTra.CommonControls.SpinnerWithSlider.ControlValueProperty);
                         fineTuneDialog.be.UpdateSource();
                         break;
+                    case SLIDERTYPE.BRIGHTNESS:
+                        fineTuneDialog.be = fineTuneDialog.sldrBrightness.GetBindingExpression(DorveTra.CommonControls.SpinnerWithSlider.ControlValueProperty);
+                        fineTuneDialog.be.UpdateSource();
+                        break;
                     default:
                         fineTuneDialog.be.UpdateSource();
                         break;
@@ -920,16 +924,18 @@ namespace DorveTra.UserControls
         }
 
         /// <summary>
-        /// In percentage mode backlight and the three gains all use 0 to 100, whatever the
-        /// monitor's own limits.
+        /// In percentage mode backlight, brightness and the three gains all use 0 to 100,
+        /// whatever the monitor's own limits.
         /// </summary>
         public void SetSlidersForPercentage()
         {
             sldrBacklight.Minimum = 0;
+            sldrBrightness.Minimum = 0;
             sldrBGain.Minimum = 0;
             sldrGGain.Minimum = 0;
             sldrRGain.Minimum = 0;
             sldrBacklight.Maximum = 100;
+            sldrBrightness.Maximum = 100;
             sldrBGain.Maximum = 100;
             sldrGGain.Maximum = 100;
             sldrRGain.Maximum = 100;
@@ -1122,10 +1128,12 @@ namespace DorveTra.UserControls
             if (selectedMonitorModel == null)
                 return;
             sldrBacklight.Minimum = selectedMonitorModel.PictureSettingsObj.MinBackLight;
+            sldrBrightness.Minimum = selectedMonitorModel.PictureSettingsObj.MinBrightness;
             sldrBGain.Minimum = selectedMonitorModel.PictureSettingsObj.MinManualCalibrationB;
             sldrGGain.Minimum = selectedMonitorModel.PictureSettingsObj.MinManualCalibrationG;
             sldrRGain.Minimum = selectedMonitorModel.PictureSettingsObj.MinManualCalibrationR;
             sldrBacklight.Maximum = selectedMonitorModel.PictureSettingsObj.MaxBackLight;
+            sldrBrightness.Maximum = selectedMonitorModel.PictureSettingsObj.MaxBrightness;
             sldrBGain.Maximum = selectedMonitorModel.PictureSettingsObj.MaxManualCalibrationB;
             sldrGGain.Maximum = selectedMonitorModel.PictureSettingsObj.MaxManualCalibrationG;
             sldrRGain.Maximum = selectedMonitorModel.PictureSettingsObj.MaxManualCalibrationR;
