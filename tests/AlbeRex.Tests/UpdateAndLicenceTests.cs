@@ -1,0 +1,123 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Threading;
+using DorveTra.Common;
+using DorveTra.ViewModel;
+using QuavilorVD.CommonMiddleware.CommonUtility.Net;
+using Xunit;
+
+namespace AlbeRex.Tests
+{
+    /// <summary>
+    /// Jobs 33, 34 and 36 below their windows. The update stand-in reads its manifest beside the program (the
+    /// test output folder); the licence code makes its key folder under %APPDATA%, pointed here at a temporary
+    /// folder. Both are removed afterwards, and the config file that About writes is put back.
+    /// The stand-in tests its default manifest path "Update\manifest.xml" with File.Exists and loads it with
+    /// XElement.Load, which under Mono take the backslash as part of a name and as a separator: the manifest
+    /// is written under both readings (one file on Windows).
+    /// </summary>
+    [Collection("Program statics")]
+    public class UpdateAndLicenceTests : IDisposable
+    {
+        private readonly string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        private readonly string manifest = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+            ConfigurationManager.AppSettings["UpdateManifest"] ?? @"Update\manifest.xml");
+        private readonly string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringConstants.CONFIG_FILE);
+        private readonly byte[] savedConfig;
+        private readonly string appData = Environment.GetEnvironmentVariable("APPDATA");
+        /// <summary>The running version without dots, as StartUp and About pass it.</summary>
+        private readonly string running = typeof(UIHelpers).Assembly.GetName().Version.ToString().Replace(".", "");
+        private string Newer { get { return (long.Parse(running) + 10).ToString(); } }
+
+        public UpdateAndLicenceTests()
+        {
+            Directory.CreateDirectory(temp);
+            savedConfig = File.ReadAllBytes(config);
+            Environment.SetEnvironmentVariable("APPDATA", temp + Path.DirectorySeparatorChar);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("APPDATA", appData);
+            File.WriteAllBytes(config, savedConfig);
+            File.Delete(manifest);
+            File.Delete(manifest.Replace('\\', '/'));
+            string folder = Path.GetDirectoryName(manifest.Replace('\\', '/'));
+            if (Directory.Exists(folder) && Directory.GetFileSystemEntries(folder).Length == 0) Directory.Delete(folder);
+            Directory.Delete(temp, true);
+        }
+
+        private string WriteManifest()
+        {
+            string installer = new Uri(Path.Combine(temp, "Setup.exe")).AbsoluteUri;
+            string text = string.Format("<ApplicationUpdate version=\"{0}\" url=\"{1}\" size=\"52428800\" />", Newer, installer);
+            foreach (string path in new[] { manifest, manifest.Replace('\\', '/') })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                File.WriteAllText(path, text);
+            }
+            return installer;
+        }
+
+        [Fact]
+        public void StartUpCheckFindsTheNewerVersionOfTheManifest()
+        {
+            string installer = WriteManifest();
+            string url = string.Empty, version = string.Empty, size = string.Empty;
+            Assert.True(UIHelpers.GetNewVersionDetails(running, ref url, ref version, ref size));
+            Assert.Equal(installer, url);
+            Assert.Equal(Newer, version);
+            Assert.Equal("52428800", size);
+        }
+
+        [Fact]
+        public void AboutShowsTheUpdateAndSavesTheStartUpCheckChoice()
+        {
+            WriteManifest();
+            AboutViewModel about = new AboutViewModel(null);
+            for (int i = 0; i < 100 && !about.IsUpdateAvailable; i++) Thread.Sleep(50);
+            Assert.True(about.IsUpdateAvailable);
+            Assert.Equal(UIHelpers.FormatVersion(Newer), about.CurrentVersion);
+
+            about.IsCheckForUpdate = !about.IsCheckForUpdate;
+            about.CloseCommand.Execute(null);
+            XMLHelper helper = new XMLHelper();
+            helper.LoadXmlFileInAppPath(StringConstants.CONFIG_FILE);
+            Assert.Equal(about.IsCheckForUpdate ? "1" : "0", helper.ReadFromConfig(StringConstants.CHECK_FOR_UPDATE_ELEMENT));
+        }
+
+        [Fact]
+        public void ActivationIsRefusedByTheStandInAndTheLicenceStaysInvalid()
+        {
+            string keyFile = Path.Combine(temp, "licence.key");
+            File.WriteAllText(keyFile, "key");
+            Assert.NotEqual(string.Empty, UIHelpers.ActivateFreeLicense("AAAA-BBBB-CCCC-DDDD", "Company", "Division", "Address", "123", "a@b.c"));
+            Assert.NotEqual(string.Empty, UIHelpers.ValidateFreeLicense(keyFile, "AAAA-BBBB-CCCC-DDDD"));
+            Assert.Equal(new[] { keyFile }, Directory.GetFiles(temp, "*", SearchOption.AllDirectories));
+            Assert.False(UIHelpers.IsLicenseValid);
+        }
+
+        /// <summary>
+        /// An empty field stops the activation at the "fill in all of the fields" message (a window, which
+        /// throws under Mono) before the worker starts; filled in, the worker starts and makes the key folder.
+        /// </summary>
+        [Fact]
+        public void EmptyActivationFieldIsRefused()
+        {
+            FreeLicenseModel licence = new FreeLicenseModel
+            {
+                AgreedTerms = true, Division = "Division", Address = "Address", PhoneNumber = "123", EmailAddress = "a@b.c"
+            };
+            Record.Exception(() => licence.OnFreeLicenseActivateButton.Execute(null));
+            Thread.Sleep(200);
+            Assert.Empty(Directory.GetDirectories(temp));
+
+            licence.CompanyName = "Company";
+            Record.Exception(() => licence.OnFreeLicenseActivateButton.Execute(null));
+            for (int i = 0; i < 100 && Directory.GetDirectories(temp).Length == 0; i++) Thread.Sleep(50);
+            Assert.NotEmpty(Directory.GetDirectories(temp));
+            Assert.False(UIHelpers.IsLicenseValid);
+        }
+    }
+}
