@@ -71,7 +71,7 @@ namespace ACMSWUpdateCLIWrapper
             if (string.IsNullOrEmpty(manifestPath))
                 manifestPath = DefaultManifest;
 
-            manifestPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, manifestPath);
+            manifestPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, manifestPath.Replace('\\', Path.DirectorySeparatorChar));
             if (!File.Exists(manifestPath))
                 return false;
 
