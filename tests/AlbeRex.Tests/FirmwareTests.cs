@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -45,9 +44,7 @@ namespace AlbeRex.Tests
             }
 
             object dialog = Activator.CreateInstance(Type.GetType("DorveTra.ViewModel.UpdateMonitorViewModel, AlbeRex", true), true);
-            var load = new DoWorkEventArgs(null);
-            ProgramWall.Call(dialog, "FwUpdateLoadInitialData_DoWork", null, load);
-            ProgramWall.Call(dialog, "FwUpdateLoadInitialData_RunWorkerCompleted", null, new RunWorkerCompletedEventArgs(load.Result, null, false));
+            ProgramWall.Work(dialog, "FwUpdateLoadInitialData_DoWork", null, "FwUpdateLoadInitialData_RunWorkerCompleted");
             ProgramWall.Set(dialog, "firmwarePath", Path.Combine(folder, "pkg\\bin\\fw.msd"));
             ProgramWall.Call(dialog, "ReadFirmwareFileVersion");
             return dialog;

@@ -1,17 +1,21 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using DorveTra.MCE;
 using DorveTra.MCE.DataModel;
+using DorveTra.ViewModel.Monitors;
 using Xunit;
 
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Job 31, Save and Open: the MCE window's buttons hand the grid rows to SaveFile.Write and take them back
-    /// from SaveFile.Read (an internal class, called here by reflection with the list overloads the buttons use).
-    /// The window and its gain write to the monitors need LFDSettingsModel.Current, which does not construct under Mono.
+    /// Job 31 below the MCE window: Write's worker on the window made without its constructor (its XAML cannot
+    /// load), and Save and Open, whose buttons hand the grid rows to SaveFile.Write and take them back from
+    /// SaveFile.Read (an internal class, called here by reflection with the list overloads the buttons use).
     /// </summary>
+    [Collection("Program statics")]
     public class MceTests
     {
         private static bool SaveFile(string name, object[] arguments)
@@ -24,6 +28,24 @@ namespace AlbeRex.Tests
                 return list.IsGenericType && list.GetGenericTypeDefinition() == typeof(List<>);
             });
             return (bool)method.MakeGenericMethod(typeof(MainData)).Invoke(null, arguments);
+        }
+
+        /// <summary>Write hands the grid rows to its worker, which writes each ticked row to the monitor of its ID.</summary>
+        [Fact]
+        public void WriteSendsTheTickedRowsGainsAndBacklightToTheirMonitors()
+        {
+            ACMMonitorInfoModel[] wall = ProgramWall.Build(2);
+            MceMainV window = ProgramWall.New<MceMainV>();
+            ProgramWall.Set(window, "bgwWrite", new BackgroundWorker { WorkerReportsProgress = true });
+            ProgramWall.Work(window, "bgwWriteGain_DoWork", new List<MainData>
+            {
+                new MainData(2) { R_Gain = 400, G_Gain = 400, B_Gain = 400, Backlight = 40, Use = false },
+                new MainData(1) { R_Gain = 300, G_Gain = 250, B_Gain = 200, Backlight = 50 }
+            });
+
+            Assert.Equal(new[] { "300 250 200 50 False", "256 256 256 70 False" }, ProgramWall.Sims(m =>
+                string.Join(" ", ProgramWall.Get<int[]>(m, "State.Gain")) + " " + ProgramWall.Get<int>(m, "State.Backlight") + " " + ProgramWall.Get<bool>(m, "Selected")));
+            Assert.Equal(300u, wall[0].FineTuneObj.RGain);
         }
 
         [Fact]

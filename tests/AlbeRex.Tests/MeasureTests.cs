@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Media.Imaging;
 using ACMWorkflowCLIWrapper;
@@ -28,14 +27,6 @@ namespace AlbeRex.Tests
             return panel;
         }
 
-        private static object Run(object panel, string work, string completed, object argument)
-        {
-            var e = new DoWorkEventArgs(argument);
-            ProgramWall.Call(panel, work, null, e);
-            ProgramWall.Call(panel, completed, null, new RunWorkerCompletedEventArgs(e.Result, null, false));
-            return e.Result;
-        }
-
         [Fact]
         public void WhiteBalanceIsReadFromTheDisplayedMonitorAndComparedWithTheReference()
         {
@@ -44,7 +35,7 @@ namespace AlbeRex.Tests
             var panel = Panel<MeasureWhiteBalanceViewModel>("ImageNormal", "ImageHighlighted");
             panel.DeltaENoticeLevel = "1.5";
 
-            Run(panel, "measureBackgroundWorker_DoWork", "measureBackgroundWorker_RunWorkerCompleted", 2);
+            ProgramWall.Work(panel, "measureBackgroundWorker_DoWork", 2, "measureBackgroundWorker_RunWorkerCompleted");
             // The displayed monitor's native white at backlight 70 of 100 on a 450 cd/m2 panel, not
             // the other monitor at half that.
             Assert.Equal(0.31.ToString("0.0000", CultureInfo.CurrentCulture), panel.XMeasureColorCoordinate);
@@ -74,7 +65,7 @@ namespace AlbeRex.Tests
 
             // As RunMeasurement starts the worker for the displayed monitor.
             var arguments = new MeasureUniformityArguments { Rows = 3, Columns = 3, CalibratorType = 2, MonitorIndex = 0, ResultDeltaValues = new List<double>(5) };
-            var result = (MeasureUniformityArguments)Run(panel, "uniformityMeasureBackgroundWorker_DoWork", "uniformityMeasureBackgroundWorker_RunWorkerCompleted", arguments);
+            var result = (MeasureUniformityArguments)ProgramWall.Work(panel, "uniformityMeasureBackgroundWorker_DoWork", arguments, "uniformityMeasureBackgroundWorker_RunWorkerCompleted");
             WorkflowCLIWrapper.GetInstance().OnPlaceCalibrator -= enter;
             Assert.Equal(1, result.Result);
             // The centre is the reference; the panel darkens and tints towards its corners.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.ComponentModel;
 using DorveTra.Common;
 using DorveTra.UserControls;
 using DorveTra.ViewModel;
@@ -21,11 +20,6 @@ namespace AlbeRex.Tests
         private static LFDSettingsModel Settings
         {
             get { return LFDSettingsModel.Current; }
-        }
-
-        private static void Work(object owner, string worker, object argument = null)
-        {
-            ProgramWall.Call(owner, worker, null, new DoWorkEventArgs(argument));
         }
 
         [Fact]
@@ -58,12 +52,12 @@ namespace AlbeRex.Tests
         {
             ProgramWall.Build(2, 0);
             var tab = ProgramWall.New<PowerTab>();
-            Work(tab, "powerBackgroundworker_DoWork", new List<object> { 5, PowerMode.Off });
+            ProgramWall.Work(tab, "powerBackgroundworker_DoWork", new List<object> { 5, PowerMode.Off });
             Assert.Equal(new[] { false, true }, ProgramWall.Sims(m => ProgramWall.Get<bool>(m, "PowerOn")));
             Assert.Equal(5, ProgramWall.Get<int>(ProgramWall.Sim(0), "PowerOnDelay"));
 
             Settings.PowerApplyTo = MonitorsSelection.All;
-            Work(tab, "powerBackgroundworker_DoWork", new List<object> { 0, PowerMode.On });
+            ProgramWall.Work(tab, "powerBackgroundworker_DoWork", new List<object> { 0, PowerMode.On });
             Assert.Equal(new[] { true, true }, ProgramWall.Sims(m => ProgramWall.Get<bool>(m, "PowerOn")));
             Assert.All(Settings.MonitorCollection, m => Assert.Equal(PowerMode.On, m.PowerMode));
         }
@@ -81,7 +75,7 @@ namespace AlbeRex.Tests
             MDC.GetInstance().EnableRemoteControl(false, 0);
             Settings.ConnectionObj.ResetCallback();
 
-            ProgramWall.Call(ProgramWall.New<MonitorSettings>(), "GetComponentData_DoWork", null, new DoWorkEventArgs(null));
+            ProgramWall.Work(ProgramWall.New<MonitorSettings>(), "GetComponentData_DoWork");
             MonitorInfoModel chosen = Settings.MonitorCollection[0], other = Settings.MonitorCollection[1];
             Assert.Equal(new object[] { VideoInputs.DisplayPort1, 30, true, IRControlState.Inactive }, new object[] { chosen.Source, chosen.Volume, chosen.IsMute, chosen.IRControl });
             Assert.Equal(new object[] { VideoInputs.HDMI1, 10, false, IRControlState.Active }, new object[] { other.Source, other.Volume, other.IsMute, other.IRControl });
@@ -111,11 +105,11 @@ namespace AlbeRex.Tests
             }
 
             var reset = new ResetUniformityView();
-            Work(reset, "ResetUniformityBackgroundWorker_DoWork");
+            ProgramWall.Work(reset, "ResetUniformityBackgroundWorker_DoWork");
             Assert.Equal(new[] { true, false, false }, ProgramWall.Sims(m => ProgramWall.Get<double[]>(m, "State.Zone") == null));
 
             reset.ResetUnifBtnMonSel = MonitorsSelection.All;
-            Work(reset, "ResetUniformityBackgroundWorker_DoWork");
+            ProgramWall.Work(reset, "ResetUniformityBackgroundWorker_DoWork");
             Assert.Equal(new[] { true, true, false }, ProgramWall.Sims(m => ProgramWall.Get<double[]>(m, "State.Zone") == null));
         }
     }

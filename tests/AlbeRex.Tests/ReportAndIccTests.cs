@@ -31,7 +31,7 @@ namespace AlbeRex.Tests
         [Fact]
         public void ReportHoldsTheDeviceAndWhiteBalanceResults()
         {
-            PictureSettingsModel ps = Sim.Wall(1)[0].PictureSettingsObj;
+            PictureSettingsModel ps = ProgramWall.Build(1)[0].PictureSettingsObj;
             ps.X = 0.3127;
             ps.Y = 0.329;
             ps.TargetLuminance = 200;
@@ -57,10 +57,10 @@ namespace AlbeRex.Tests
         [Fact]
         public void ExportedIccProfileReadsBackIntoTheImportModel()
         {
-            ACMMonitorInfoModel monitor = Sim.Wall(1)[0];
-            Assert.True(Sim.FastGamma(monitor).Result);
+            ACMMonitorInfoModel monitor = ProgramWall.Build(1)[0];
+            Assert.True(ProgramWall.FastGamma(monitor).Result);
             string profile = Path.Combine(folder, "wall.icc");
-            Sim.Wf.CreateICCProfile(profile);
+            ProgramWall.Wf.CreateICCProfile(profile);
             ICCProfileViewModel model = new ICCProfileViewModel();
 
             Assert.True(model.LoadICCProfile(profile));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using DorveTra.Common;
 using DorveTra.ViewModel;
 using QuavilorVD.CommonMiddleware.CommonUtility.Net;
@@ -18,9 +17,7 @@ namespace AlbeRex.Tests
         /// <summary>Reads the settings back as StartUp's constructor does: gamma "1", the others "true".</summary>
         private static string ReadAsStartUp()
         {
-            XMLHelper helper = new XMLHelper();
-            helper.LoadXmlFileInAppPath(StringConstants.CONFIG_FILE);
-            var doc = XMLHelper.Parse(helper.XDoc.ToString());
+            var doc = XMLHelper.Parse(ProgramWall.Config().XDoc.ToString());
             string gamma = XMLHelper.GetAttribute(XMLHelper.SelectElement(doc, "GammaVerification"), "RunGammaVerification");
             var picture = XMLHelper.SelectElement(doc, "PictureModeSettings");
             var uniformity = XMLHelper.SelectElement(doc, "UniformitySettings");
@@ -33,8 +30,7 @@ namespace AlbeRex.Tests
         [Fact]
         public void CalibrationSettingsAreWrittenToTheConfigAndReadBackAsStartUpReadsThem()
         {
-            string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringConstants.CONFIG_FILE);
-            byte[] saved = File.ReadAllBytes(config);
+            IDisposable config = ProgramWall.KeepConfig();
             PictureSettingMode picture = UIHelpers.IsGeneralPictureMode;
             GammaVerificationStatus gamma = UIHelpers.IsGammaVerification;
             UniformityVerificationSetting verification = UIHelpers.UniVerSetting;
@@ -60,7 +56,7 @@ namespace AlbeRex.Tests
             }
             finally
             {
-                File.WriteAllBytes(config, saved);
+                config.Dispose();
                 UIHelpers.IsGeneralPictureMode = picture;
                 UIHelpers.IsGammaVerification = gamma;
                 UIHelpers.UniVerSetting = verification;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using DorveTra.Common;
 using DorveTra.ViewModel;
-using QuavilorVD.CommonMiddleware.CommonUtility.Net;
 using Xunit;
 
 namespace AlbeRex.Tests
@@ -12,19 +11,16 @@ namespace AlbeRex.Tests
     /// <summary>
     /// Jobs 33, 34 and 36 below their windows. The update stand-in reads its manifest beside the program (the
     /// test output folder); the licence code makes its key folder under %APPDATA%, pointed here at a temporary
-    /// folder. Both are removed afterwards, and the config file that About writes is put back.
-    /// The stand-in tests its default manifest path "Update\manifest.xml" with File.Exists and loads it with
-    /// XElement.Load, which under Mono take the backslash as part of a name and as a separator: the manifest
-    /// is written under both readings (one file on Windows).
+    /// folder. Both are removed afterwards, and the config file that About writes is put back. The stand-in
+    /// takes the backslashes of its manifest setting ("Update\manifest.xml") as folder separators.
     /// </summary>
     [Collection("Program statics")]
     public class UpdateAndLicenceTests : IDisposable
     {
         private readonly string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private readonly string manifest = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-            ConfigurationManager.AppSettings["UpdateManifest"] ?? @"Update\manifest.xml");
-        private readonly string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StringConstants.CONFIG_FILE);
-        private readonly byte[] savedConfig;
+            (ConfigurationManager.AppSettings["UpdateManifest"] ?? @"Update\manifest.xml").Replace('\\', Path.DirectorySeparatorChar));
+        private readonly IDisposable config = ProgramWall.KeepConfig();
         private readonly string appData = Environment.GetEnvironmentVariable("APPDATA");
         /// <summary>The running version without dots, as StartUp and About pass it.</summary>
         private readonly string running = typeof(UIHelpers).Assembly.GetName().Version.ToString().Replace(".", "");
@@ -33,17 +29,15 @@ namespace AlbeRex.Tests
         public UpdateAndLicenceTests()
         {
             Directory.CreateDirectory(temp);
-            savedConfig = File.ReadAllBytes(config);
             Environment.SetEnvironmentVariable("APPDATA", temp + Path.DirectorySeparatorChar);
         }
 
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("APPDATA", appData);
-            File.WriteAllBytes(config, savedConfig);
+            config.Dispose();
             File.Delete(manifest);
-            File.Delete(manifest.Replace('\\', '/'));
-            string folder = Path.GetDirectoryName(manifest.Replace('\\', '/'));
+            string folder = Path.GetDirectoryName(manifest);
             if (Directory.Exists(folder) && Directory.GetFileSystemEntries(folder).Length == 0) Directory.Delete(folder);
             Directory.Delete(temp, true);
         }
@@ -52,11 +46,8 @@ namespace AlbeRex.Tests
         {
             string installer = new Uri(Path.Combine(temp, "Setup.exe")).AbsoluteUri;
             string text = string.Format("<ApplicationUpdate version=\"{0}\" url=\"{1}\" size=\"52428800\" />", Newer, installer);
-            foreach (string path in new[] { manifest, manifest.Replace('\\', '/') })
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                File.WriteAllText(path, text);
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(manifest));
+            File.WriteAllText(manifest, text);
             return installer;
         }
 
@@ -82,9 +73,7 @@ namespace AlbeRex.Tests
 
             about.IsCheckForUpdate = !about.IsCheckForUpdate;
             about.CloseCommand.Execute(null);
-            XMLHelper helper = new XMLHelper();
-            helper.LoadXmlFileInAppPath(StringConstants.CONFIG_FILE);
-            Assert.Equal(about.IsCheckForUpdate ? "1" : "0", helper.ReadFromConfig(StringConstants.CHECK_FOR_UPDATE_ELEMENT));
+            Assert.Equal(about.IsCheckForUpdate ? "1" : "0", ProgramWall.Config().ReadFromConfig(StringConstants.CHECK_FOR_UPDATE_ELEMENT));
         }
 
         [Fact]
