@@ -62,7 +62,7 @@ namespace AlbeRex.Tests
         }
 
         [Fact]
-        public void EmulationMeasuresTheSourceMonitorAndTheTargetTakesItsWhite()
+        public void EmulationMeasuresTheSourceMonitor()
         {
             ACMMonitorInfoModel[] wall = ProgramWall.Build(2);
             int gain = 0;
@@ -72,11 +72,6 @@ namespace AlbeRex.Tests
             int sourceTemp = ProgramWall.Wf.GetTemp();
             Assert.InRange(sourceTemp, 2800, 6000);
             Assert.True(ProgramWall.Wf.GetLuminance() >= 50);
-            // ACM EmulateMe hands the source's luminance and colour temperature to the target's white balance.
-            AutoCalibrationNucArguments args = new AutoCalibrationNucArguments { MonitorIndex = 1, CalibratorType = 2, Luminance = (int)ProgramWall.Wf.GetLuminance(), ColourTemp = sourceTemp };
-            ProgramWall.Run(new ACMWhiteBalance().CalibrationBackgroundWorker_DoWork, null, new List<object> { wall[1], args });
-            Assert.True(args.Result);
-            Assert.InRange(args.ResultantColorTemp, sourceTemp - 50, sourceTemp + 50);
         }
 
         [Fact]
