@@ -189,6 +189,8 @@ namespace ACMWorkflowCLIWrapper
             Fill(colourTemperatureResult, cct);
             if (ok)
             {
+                averageGamma = gamma;
+                maximumDelta = delta;
                 if (isFastAlgo)
                 {
                     // The fast run also balanced white: its White Balance tab reverts the picture part.
@@ -197,11 +199,6 @@ namespace ACMWorkflowCLIWrapper
                         Backup run = backups[RunKind.Gamma];
                         backups[RunKind.AutoCalibrationNuc] = new Backup { Monitor = run.Monitor, State = run.State, Parts = Parts.Picture };
                     }
-                }
-                averageGamma = gamma;
-                maximumDelta = delta;
-                if (isFastAlgo)
-                {
                     autoResultx = white.x;
                     autoResulty = white.y;
                     autoResultCT = white.Cct;
