@@ -146,8 +146,8 @@ namespace DorveTra.MCE.Device
                             {
                                 if (BytesRead > 6) //길이 제외한 데이터가 있다
                                 {
-                                    Array.Copy(state.buffer, 6, jsonData, 0, Math.Min(len, BytesRead - 6));
                                     alreadyRecived = Math.Min(len, BytesRead - 6);
+                                    Array.Copy(state.buffer, 6, jsonData, 0, alreadyRecived);
 
                                     while (len > alreadyRecived)
                                     {
@@ -181,8 +181,8 @@ namespace DorveTra.MCE.Device
                             {
                                 if (BytesRead > 6) //길이 제외한 데이터가 있다
                                 {
-                                    Array.Copy(state.buffer, 6, jsonData, 0, Math.Min(len, BytesRead - 6));
                                     alreadyRecived = Math.Min(len, BytesRead - 6);
+                                    Array.Copy(state.buffer, 6, jsonData, 0, alreadyRecived);
 
                                     while (len > alreadyRecived)
                                     {
