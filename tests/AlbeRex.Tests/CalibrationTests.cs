@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using ACMWorkflowCLIWrapper;
 using DorveTra.Calibration;
 using DorveTra.CalibrationArguments;
@@ -61,16 +62,31 @@ namespace AlbeRex.Tests
             Assert.Equal(new[] { 256, 256, 256, 70 }, new[] { panel.rGain, panel.gGain, panel.bGain, panel.Backlight });
         }
 
+        /// <summary>
+        /// Targets IDs 1 and 2 are selected; the source, ID 3, is left unselected with a warmer white, and the sensor
+        /// is placed on it through the simulation's settings file (beside Wrappers.dll), which is removed afterwards.
+        /// </summary>
         [Fact]
-        public void EmulationMeasuresTheSourceMonitor()
+        public void EmulationMeasuresTheUnselectedSourceTheSensorIsPlacedOn()
         {
-            ACMMonitorInfoModel[] wall = ProgramWall.Build(2);
+            ACMMonitorInfoModel[] wall = ProgramWall.Build(3);
             int gain = 0;
-            CVideoWallUtility.GetInstance().SetMonitorSelected(0, true);
+            CVideoWallUtility.GetInstance().SetMonitorSelected(2, true);
             ProgramWall.Wf.HandleFineTuneSliders(false, 2, 180, ref gain, false, false);
-            Assert.Same(wall[1], ProgramWall.Run(new Emulation().CalibrationBackgroundWorker_DoWork, null, new List<object> { 2, wall[1] }));
-            int sourceTemp = ProgramWall.Wf.GetTemp();
-            Assert.InRange(sourceTemp, 2800, 6000);
+            CVideoWallUtility.GetInstance().SetMonitorSelected(2, false);
+            CVideoWallUtility.GetInstance().SetMonitorSelected(0, true);
+            CVideoWallUtility.GetInstance().SetMonitorSelected(1, true);
+            string sensor = Path.Combine(Path.GetDirectoryName(typeof(CVideoWallUtility).Assembly.Location), "SimulatedWall.ini");
+            File.WriteAllText(sensor, "[sensor]\nId = 3\n");
+            try
+            {
+                Assert.Same(wall[1], ProgramWall.Run(new Emulation().CalibrationBackgroundWorker_DoWork, null, new List<object> { 2, wall[1] }));
+            }
+            finally
+            {
+                File.Delete(sensor);
+            }
+            Assert.InRange(ProgramWall.Wf.GetTemp(), 2800, 6000);
             Assert.True(ProgramWall.Wf.GetLuminance() >= 50);
         }
 

@@ -209,7 +209,8 @@ namespace ACMWorkflowCLIWrapper
 
         /// <summary>
         /// Reads, with the sensor of this device code, what the monitor the sensor rests on (the one
-        /// selected last) displays: its internal pattern, or the PC's white window.
+        /// [sensor] Id names, else the one selected last) displays: its internal pattern, or the PC's
+        /// white window.
         /// </summary>
         public void MeasureMonitor(int calibrator, int displayMode, bool flag)
         {

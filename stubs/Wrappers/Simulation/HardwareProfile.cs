@@ -15,6 +15,12 @@
 // Optional settings file SimulatedWall.ini beside this assembly: "[default]" and "[id N]" sections
 // (N = monitor ID) of "Field = value" lines naming the fields below; arrays are comma-separated,
 // the model code is hexadecimal. Example: [id 3] / Acm = false / C4 = 2,0,3 / ModelName = SIM-LFD46
+// Where the sensor rests is the user's hand, which no call of the program tells: an optional
+// "[sensor]" section with "Id = N" puts it on the monitor with ID N. It is read at each measurement,
+// so it can be set while the program runs, when the program asks to place the sensor. Without it the
+// sensor rests on the monitor selected last (the display monitor). For an emulation: select the
+// targets, pick the source ID, and set [sensor] Id to the source's ID when the program asks for the
+// sensor.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -74,6 +80,15 @@ namespace WrapperSimulation
                 }
                 return profile;
             }
+        }
+
+        /// <summary>The monitor ID in the settings file's [sensor] section, read anew at each call; null without one.</summary>
+        public static int? SensorId()
+        {
+            Dictionary<string, string> section;
+            string id;
+            return ReadSettings().TryGetValue("sensor", out section) && section.TryGetValue("Id", out id)
+                ? int.Parse(id, CultureInfo.InvariantCulture) : (int?)null;
         }
 
         private void Apply(string section)

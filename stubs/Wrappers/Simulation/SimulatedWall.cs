@@ -234,10 +234,18 @@ namespace WrapperSimulation
             get { return global::CalibratorUtilityCLIWrapper.CalibratorUtilityCLIWrapper.GetInstance().GetCalibDeviceType(); }
         }
 
-        /// <summary>The monitor the sensor rests on: the one selected last (the program's display monitor).</summary>
+        /// <summary>
+        /// The monitor the sensor rests on: the one the settings file's [sensor] Id names, else the one
+        /// selected last (the program's display monitor).
+        /// </summary>
         public static SimMonitor SensorMonitor
         {
-            get { return Monitors.Where(m => m.Selected).OrderBy(m => m.SelectedAt).LastOrDefault(); }
+            get
+            {
+                int? id = HardwareProfile.SensorId();
+                return id.HasValue ? Monitors.FirstOrDefault(m => m.Id == id)
+                    : Monitors.Where(m => m.Selected).OrderBy(m => m.SelectedAt).LastOrDefault();
+            }
         }
 
         /// <summary>Reports the monitor through the registered monitor-update callback.</summary>
