@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ACMWorkflowCLIWrapper;
 using DorveTra.Calibration;
 using DorveTra.CalibrationArguments;
@@ -126,7 +127,8 @@ namespace AlbeRex.Tests
 
             Assert.True(args.Result);
             Assert.Equal(18, args.LuminanceResult.Count);
-            Assert.InRange(args.MaxErrorRate, 0, 0.1);
+            Assert.Equal(args.ErrorRate.Max(), args.MaxErrorRate);
+            Assert.InRange(args.MaxErrorRate, 0.0001, 0.1);
             Assert.True(monitor.CalibrationObj.IsCalibratedForDICOM);
         }
 
@@ -142,7 +144,8 @@ namespace AlbeRex.Tests
 
             Assert.True(args.Result);
             Assert.Equal(15, args.ResultDeltaValues.Count);
-            Assert.InRange(args.MeasuredDelta, 0, 1);
+            Assert.Equal(args.ResultDeltaValues.Max(), args.MeasuredDelta);
+            Assert.InRange(args.MeasuredDelta, 0.0001, 1);
             Assert.InRange(args.iLumPerc, 98, 100);
         }
     }

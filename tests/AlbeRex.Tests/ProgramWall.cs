@@ -126,9 +126,9 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>The gamma run of an ACM monitor with gamma curve and no uniformity: the fast mode, white balance too.</summary>
-        public static IDGGammCorrectionCM5Arguments FastGamma(MonitorInfoModel monitor)
+        public static IDGGammCorrectionCM5Arguments FastGamma(MonitorInfoModel monitor, int steps = 32, double rgbGamma = 2.2)
         {
-            IDGGammCorrectionCM5Arguments args = new IDGGammCorrectionCM5Arguments { MonitorIndex = monitor.VideoWallDataIndex, CalibratorType = 2, Steps = 32, RGBGamma = 2.2, RunVerification = true, IsfastAlgo = true, Luminance = 200, ColourTemp = 6500 };
+            IDGGammCorrectionCM5Arguments args = new IDGGammCorrectionCM5Arguments { MonitorIndex = monitor.VideoWallDataIndex, CalibratorType = 2, Steps = steps, RGBGamma = rgbGamma, RunVerification = true, IsfastAlgo = true, Luminance = 200, ColourTemp = 6500 };
             monitor.CalibrationObj.IsFastAlgo = true;
             GammaCalibration gamma = new GammaCalibration();
             Run(gamma.CalibrationBackgroundWorker_DoWork, gamma.CalibrationBackgroundWorker_RunWorkerCompleted, new List<object> { monitor, args });

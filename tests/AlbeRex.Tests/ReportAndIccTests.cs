@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DorveTra.CalibrationArguments;
 using DorveTra.UserControls;
 using DorveTra.ViewModel;
 using DorveTra.ViewModel.Monitors;
@@ -35,6 +36,9 @@ namespace AlbeRex.Tests
             ps.X = 0.3127;
             ps.Y = 0.329;
             ps.TargetLuminance = 200;
+            // Their setters move the chart markers (WPF), so the values go to the fields they set.
+            ProgramWall.Set(ps, "_targetColorTemperature", 6500);
+            ProgramWall.Set(ps, "_resultColorTemperature", 6480);
             ps.ResultX = 0.31268;
             ps.ResultY = 0.32912;
             ps.ResultLuminance = 199;
@@ -46,31 +50,40 @@ namespace AlbeRex.Tests
             File.WriteAllBytes(chart, new byte[0]);
             CalibrationResultDialog.ExportResult(false, 0, report);
 
+            // Each cell in the order of the report: device, then the target rows, then the result rows.
             string html = File.ReadAllText(report);
+            int at = 0;
             foreach (string cell in new[] { "Display ID</th><td align=\"center\">1<", ">SIM-ACM55<", ">SIMA000001<", ">COM1<", "<caption>White Balance</caption>",
-                ">0.3127, 0.3290<", ">0.3127, 0.3291<", ">200<", ">199(421)<", "report_files\\white_balance_plot.jpg" })
+                ">0.3127, 0.3290<", ">6500K<", ">200<", ">0.3127, 0.3291<", ">6480K<", ">199(421)<", "report_files\\white_balance_plot.jpg" })
             {
-                Assert.Contains(cell, html);
+                Assert.Contains(cell, html.Substring(at));
+                at = html.IndexOf(cell, at, StringComparison.Ordinal) + cell.Length;
             }
         }
 
+        /// <summary>
+        /// The program's curve steps bring the simulated panel within 0.01 of its target gamma, which the dialog's one
+        /// decimal cannot tell apart; a curve of 8 steps falls short, so target and result differ.
+        /// </summary>
         [Fact]
         public void ExportedIccProfileReadsBackIntoTheImportModel()
         {
             ACMMonitorInfoModel monitor = ProgramWall.Build(1)[0];
-            Assert.True(ProgramWall.FastGamma(monitor).Result);
+            IDGGammCorrectionCM5Arguments run = ProgramWall.FastGamma(monitor, 8, 2.6);
+            Assert.True(run.Result);
             string profile = Path.Combine(folder, "wall.icc");
             ProgramWall.Wf.CreateICCProfile(profile);
             ICCProfileViewModel model = new ICCProfileViewModel();
 
             Assert.True(model.LoadICCProfile(profile));
-            Assert.Equal("32", model.TargetGammaStep);
-            Assert.Equal(2.2.ToString("0.0"), model.TargetGammaValue);
-            Assert.Equal(2.2.ToString("0.0"), model.ResultGammaValue);
+            Assert.Equal("8", model.TargetGammaStep);
+            Assert.Equal(2.6.ToString("0.0"), model.TargetGammaValue);
+            Assert.Equal(run.AverageGamma.ToString("0.0"), model.ResultGammaValue);
+            Assert.NotEqual(model.TargetGammaValue, model.ResultGammaValue);
             Assert.Equal("6500 K", model.TargetWBColorTemp);
             Assert.Equal("200 cd/m2", model.TargetWBLuminance);
-            Assert.Matches("^6[45][0-9][0-9] K$", model.ResultWBColorTemp);
-            Assert.Matches("^(19[7-9]|20[0-3]) cd/m2$", model.ResultWBLuminance);
+            Assert.Equal(Math.Round(run.AutoResultCT) + " K", model.ResultWBColorTemp);
+            Assert.Equal(Math.Round(run.AutoResultY) + " cd/m2", model.ResultWBLuminance);
         }
 
         [Fact]

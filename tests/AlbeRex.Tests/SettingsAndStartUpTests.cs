@@ -8,27 +8,26 @@ namespace AlbeRex.Tests
 {
     /// <summary>
     /// Job 29: the Calibration Settings view model writes the config file in the program folder (the test
-    /// output folder); the file is put back afterwards. The Picture Apply also reaches LFDSettingsModel.Current,
-    /// which does not construct under Mono, so the picture mode is written here by the other two Apply buttons.
+    /// output folder), under the names StartUp reads; the file is put back afterwards. The Picture Apply also reaches
+    /// LFDSettingsModel.Current, which does not construct under Mono, so the picture mode is written here by the other two Apply buttons.
     /// </summary>
     [Collection("Program statics")]
     public class SettingsAndStartUpTests
     {
-        /// <summary>Reads the settings back as StartUp's constructor does: gamma "1", the others "true".</summary>
-        private static string ReadAsStartUp()
+        /// <summary>The gamma verification, picture mode, uniformity verification and proceed attributes as written.</summary>
+        private static string Written()
         {
             var doc = XMLHelper.Parse(ProgramWall.Config().XDoc.ToString());
-            string gamma = XMLHelper.GetAttribute(XMLHelper.SelectElement(doc, "GammaVerification"), "RunGammaVerification");
-            var picture = XMLHelper.SelectElement(doc, "PictureModeSettings");
-            var uniformity = XMLHelper.SelectElement(doc, "UniformitySettings");
-            return (gamma == "1" ? GammaVerificationStatus.Use : GammaVerificationStatus.NotUse) + " " +
-                (XMLHelper.GetAttribute(picture, "ModeGeneralSettings") == "true" ? PictureSettingMode.General : PictureSettingMode.Broadcasting) + " " +
-                (XMLHelper.GetAttribute(uniformity, "UseVerification") == "true" ? UniformityVerificationSetting.Use : UniformityVerificationSetting.NotUse) + " " +
-                (XMLHelper.GetAttribute(uniformity, "ProceedManual") == "true" ? UniformityProceedSetting.Manual : UniformityProceedSetting.Auto);
+            var uniformity = XMLHelper.SelectElement(doc, StringConstants.CONFIG_UNIFORMITY_ELEMENT);
+            return string.Join(" ",
+                XMLHelper.GetAttribute(XMLHelper.SelectElement(doc, StringConstants.CONFIG_GAMMAVERIFICATION_ELEMENT), StringConstants.CONFIG_SHOULD_RUN_GAMMAVERIFICATION_ELEMENT),
+                XMLHelper.GetAttribute(XMLHelper.SelectElement(doc, StringConstants.CONFIG_PICTUREMODE_ELEMENT), StringConstants.CONFIG_PICTUREMODE_SETTINGS_ELEMENT),
+                XMLHelper.GetAttribute(uniformity, StringConstants.CONFIG_UNIFORMITY_VER_ATTRIB),
+                XMLHelper.GetAttribute(uniformity, StringConstants.CONFIG_UNIFORMITY_PROCEED_ATTRIB));
         }
 
         [Fact]
-        public void CalibrationSettingsAreWrittenToTheConfigAndReadBackAsStartUpReadsThem()
+        public void CalibrationSettingsApplyWritesGammaVerificationPictureModeAndUniformityAttributes()
         {
             IDisposable config = ProgramWall.KeepConfig();
             PictureSettingMode picture = UIHelpers.IsGeneralPictureMode;
@@ -37,21 +36,26 @@ namespace AlbeRex.Tests
             UniformityProceedSetting proceed = UIHelpers.UniProceedSetting;
             try
             {
-                // As StartUp left them; each Apply saves the uniformity flags held in UIHelpers.
+                // The picture mode as StartUp left it; each Apply also saves the uniformity flags held in UIHelpers.
                 UIHelpers.IsGeneralPictureMode = PictureSettingMode.General;
-                UIHelpers.UniVerSetting = UniformityVerificationSetting.Use;
-                UIHelpers.UniProceedSetting = UniformityProceedSetting.Manual;
                 CalibrationSettingsView view = new CalibrationSettingsView();
+                view.GammaVerBtnUseSel = GammaVerificationStatus.Use;
+                view.OnGammaVerApplyButtonClick.Execute(null);
+                view.UniVerSel = UniformityVerificationSetting.Use;
+                view.UniProceedSel = UniformityProceedSetting.Manual;
+                view.OnUniformityApplyButtonClick.Execute(null);
+                Assert.Equal("1 true true true", Written());
+
                 view.GammaVerBtnUseSel = GammaVerificationStatus.NotUse;
                 view.OnGammaVerApplyButtonClick.Execute(null);
-                Assert.Equal("NotUse General Use Manual", ReadAsStartUp());
+                Assert.Equal("0 true true true", Written());
                 Assert.Equal(GammaVerificationStatus.NotUse, UIHelpers.IsGammaVerification);
 
                 UIHelpers.IsGeneralPictureMode = PictureSettingMode.Broadcasting;
                 view.UniVerSel = UniformityVerificationSetting.NotUse;
                 view.UniProceedSel = UniformityProceedSetting.Auto;
                 view.OnUniformityApplyButtonClick.Execute(null);
-                Assert.Equal("NotUse Broadcasting NotUse Auto", ReadAsStartUp());
+                Assert.Equal("0 false false false", Written());
                 Assert.Equal(UniformityProceedSetting.Auto, UIHelpers.UniProceedSetting);
             }
             finally

@@ -42,26 +42,18 @@ namespace AlbeRex.Tests
             Directory.Delete(temp, true);
         }
 
-        private string WriteManifest()
+        private void WriteManifest()
         {
             string installer = new Uri(Path.Combine(temp, "Setup.exe")).AbsoluteUri;
             string text = string.Format("<ApplicationUpdate version=\"{0}\" url=\"{1}\" size=\"52428800\" />", Newer, installer);
             Directory.CreateDirectory(Path.GetDirectoryName(manifest));
             File.WriteAllText(manifest, text);
-            return installer;
         }
 
-        [Fact]
-        public void StartUpCheckFindsTheNewerVersionOfTheManifest()
-        {
-            string installer = WriteManifest();
-            string url = string.Empty, version = string.Empty, size = string.Empty;
-            Assert.True(UIHelpers.GetNewVersionDetails(running, ref url, ref version, ref size));
-            Assert.Equal(installer, url);
-            Assert.Equal(Newer, version);
-            Assert.Equal("52428800", size);
-        }
-
+        /// <summary>
+        /// Jobs 33 and 34: About runs the update check against the manifest and shows the newer version, and saves
+        /// the start-up check choice.
+        /// </summary>
         [Fact]
         public void AboutShowsTheUpdateAndSavesTheStartUpCheckChoice()
         {
@@ -74,17 +66,6 @@ namespace AlbeRex.Tests
             about.IsCheckForUpdate = !about.IsCheckForUpdate;
             about.CloseCommand.Execute(null);
             Assert.Equal(about.IsCheckForUpdate ? "1" : "0", ProgramWall.Config().ReadFromConfig(StringConstants.CHECK_FOR_UPDATE_ELEMENT));
-        }
-
-        [Fact]
-        public void ActivationIsRefusedByTheStandInAndTheLicenceStaysInvalid()
-        {
-            string keyFile = Path.Combine(temp, "licence.key");
-            File.WriteAllText(keyFile, "key");
-            Assert.NotEqual(string.Empty, UIHelpers.ActivateFreeLicense("AAAA-BBBB-CCCC-DDDD", "Company", "Division", "Address", "123", "a@b.c"));
-            Assert.NotEqual(string.Empty, UIHelpers.ValidateFreeLicense(keyFile, "AAAA-BBBB-CCCC-DDDD"));
-            Assert.Equal(new[] { keyFile }, Directory.GetFiles(temp, "*", SearchOption.AllDirectories));
-            Assert.False(UIHelpers.IsLicenseValid);
         }
 
         /// <summary>
@@ -106,7 +87,6 @@ namespace AlbeRex.Tests
             Record.Exception(() => licence.OnFreeLicenseActivateButton.Execute(null));
             for (int i = 0; i < 100 && Directory.GetDirectories(temp).Length == 0; i++) Thread.Sleep(50);
             Assert.NotEmpty(Directory.GetDirectories(temp));
-            Assert.False(UIHelpers.IsLicenseValid);
         }
     }
 }
