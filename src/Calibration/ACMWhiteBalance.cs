@@ -132,7 +132,8 @@ namespace DorveTra.Calibration
             {
                 wBArgument.Result = false;
                 // e.Result is set before rethrowing, but BackgroundWorker sets e.Error, and
-                // reading e.Result then throws. The catch below handles that.
+                // reading e.Result then throws. The completion handler closes the dialog on
+                // e.Error instead.
                 e.Result = Results;
                 throw;
             }
@@ -158,6 +159,9 @@ namespace DorveTra.Calibration
                 if(e.Error != null)
                 {
                     ExceptionManager.HandleException(new Exception(e.Error.Message));
+                    NucProgressDialog.IsCalibrationCompleted = true;
+                    NucProgressDialog.Close();
+                    return;
                 }
 
                 List<object> results = (List<object>)e.Result;
