@@ -36,6 +36,11 @@ namespace DorveTra.Calibration
         private const double ZERO_NINE = 0.9;
         private const double ONE_ONE = 1.1;
 
+        /// <summary>
+        /// Result list of a run whose worker ended with an exception.
+        /// </summary>
+        private List<object> failedRunResult;
+
         #endregion DICOMCalibration class constants
 
         #region Public methods
@@ -151,8 +156,9 @@ namespace DorveTra.Calibration
             {
                 dicomAdjustClass.Result = false;
                 e.Result = argument;
+                failedRunResult = argument;
                 // Rethrowing makes the worker report the exception through e.Error; the handler
-                // then still reads e.Result.
+                // then reads the stored result list.
                 throw;
             }
         }
@@ -187,7 +193,7 @@ namespace DorveTra.Calibration
                     ExceptionManager.HandleException(new Exception(e.Error.Message));
                 }
 
-                List<object> returnedResult = (List<object>) e.Result;
+                List<object> returnedResult = (List<object>) (e.Error != null ? failedRunResult : e.Result);
                 DICOMCurveAdjustmentNucArguments adjustmentClass = (DICOMCurveAdjustmentNucArguments)returnedResult[1];
                 MonitorInfoModel monitor = (MonitorInfoModel)returnedResult[0];
 
