@@ -220,13 +220,13 @@ namespace DorveTra.Calibration
                 // the monitor and the arguments.
                 e.Result = argument;
             }
-            catch(Exception)
+            catch(Exception exception)
             {
                 gammaCMClass.Result = false;
+                // The exception is passed at index 2 so the handler can report it and still read
+                // e.Result.
+                argument.Add(exception);
                 e.Result = argument;
-                // Rethrowing makes the worker report the exception through e.Error; the handler
-                // then still reads e.Result.
-                throw;
             }
         }
 
@@ -261,6 +261,10 @@ namespace DorveTra.Calibration
                 }
 
                 List<object> returnedResult = (List<object>) e.Result;
+                if (returnedResult.Count > 2 && returnedResult[2] is Exception)
+                {
+                    ExceptionManager.HandleException(new Exception(((Exception)returnedResult[2]).Message));
+                }
                 IDGGammCorrectionCM5Arguments gammaCMClass = (IDGGammCorrectionCM5Arguments)returnedResult[1];
                 MonitorInfoModel monitor = (MonitorInfoModel)returnedResult[0];
 
