@@ -166,6 +166,7 @@ namespace DorveTra.Calibration
                 disposableSender.Dispose();
             }
 
+            bool dialogClosed = false;
             try
             {
                 if (null != e.Error)
@@ -173,7 +174,7 @@ namespace DorveTra.Calibration
                     ExceptionManager.HandleException(new Exception(e.Error.Message));
                 }
                 // Result data is read only after the pattern is shown; when the worker failed, the
-                // cast below throws and the dialog stays open.
+                // cast below throws and the catch closes the dialog.
                 InternalPatternView.ShowPattern();
                 List<Object> result = (List<Object>)e.Result;
                 MonitorInfoModel monitor = (MonitorInfoModel)result[0];
@@ -186,6 +187,7 @@ namespace DorveTra.Calibration
                 NucProgressDialog.IsCalibrationCompleted = true;
 
                 NucProgressDialog.Close();
+                dialogClosed = true;
 
                 // The failure message is shown only after the progress dialog has closed.
                 if (!argument.Result)
@@ -196,6 +198,11 @@ namespace DorveTra.Calibration
             catch (Exception ex)
             {
                 ExceptionManager.HandleException(ex);
+                if (!dialogClosed && NucProgressDialog != null)
+                {
+                    NucProgressDialog.IsCalibrationCompleted = true;
+                    NucProgressDialog.Close();
+                }
             }
         }
     }
