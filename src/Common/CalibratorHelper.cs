@@ -438,62 +438,42 @@ namespace DorveTra.Common
                 {
                     strDependent = ((string)device.GetPropertyValue("Dependent"));
 
-                    if (Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_CA_210))
+                    if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_CA_210))
                     {
                         if (strDependent.IndexOf("VID_0686&PID_1002") != -1)
                         {
                             validCalibType |= (byte)CalibratorType.DEV_CA_210;
                         }                        
-                        else
-                        {
-                            mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_CA_210);
-                        }
                     }
-                    if (Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_SPYDER4))
+                    if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_SPYDER4))
                     {
                         if (strDependent.IndexOf("VID_085C&PID_0400") != -1)
                         {
                             validCalibType |= (byte)CalibratorType.DEV_SPYDER4;
                         }
-                        else
-                        {
-                            mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_SPYDER4);
-                        }
                     }
-                    if (Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_SPYDER5))
+                    if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_SPYDER5))
                     {
                         if (strDependent.IndexOf("VID_085C&PID_0500") != -1)
                         {
                             validCalibType |= (byte)CalibratorType.DEV_SPYDER5;
                         }
-                        else
-                        {
-                            mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_SPYDER5);
-                        }
                     }
-                    if (Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_COLOR_MUNKI))
+                    if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_COLOR_MUNKI))
                     {
                         if (strDependent.IndexOf("VID_0971&PID_2007") != -1)
                         {
                             validCalibType |= (byte)CalibratorType.DEV_COLOR_MUNKI;
                         }
-                        else
-                        {
-                            mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_COLOR_MUNKI);
-                        }
                     }
-                    if (Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_EYE_ONE_PRO))
+                    if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_EYE_ONE_PRO))
                     {
                         if (strDependent.IndexOf("VID_0971&PID_2000") != -1)
                         {
                             validCalibType |= (byte)CalibratorType.DEV_EYE_ONE_PRO;
                         }
-                        else
-                        {
-                            mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_EYE_ONE_PRO);
-                        }
                     }
-                    if (Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_EYE_ONE_D3))
+                    if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_EYE_ONE_D3))
                     {
                         if (strDependent.IndexOf("VID_0765&PID_5020") >= 0
                                || strDependent.IndexOf("VID_0765&PID_5520") >= 0
@@ -501,11 +481,32 @@ namespace DorveTra.Common
                         {
                             validCalibType |= (byte)CalibratorType.DEV_EYE_ONE_D3;
                         }
-                        else
-                        {
-                            mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_EYE_ONE_D3);
-                        }
                     }
+                }
+
+                if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_CA_210) && !Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_CA_210))
+                {
+                    mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_CA_210);
+                }
+                if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_SPYDER4) && !Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_SPYDER4))
+                {
+                    mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_SPYDER4);
+                }
+                if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_SPYDER5) && !Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_SPYDER5))
+                {
+                    mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_SPYDER5);
+                }
+                if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_COLOR_MUNKI) && !Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_COLOR_MUNKI))
+                {
+                    mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_COLOR_MUNKI);
+                }
+                if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_EYE_ONE_PRO) && !Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_EYE_ONE_PRO))
+                {
+                    mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_EYE_ONE_PRO);
+                }
+                if (Convert.ToBoolean(IsCalibratorMatch & (Byte)CalibratorType.DEV_EYE_ONE_D3) && !Convert.ToBoolean(validCalibType & (Byte)CalibratorType.DEV_EYE_ONE_D3))
+                {
+                    mdcSystemBase.UnInitializeCalibrator((int)CalibratorType.DEV_EYE_ONE_D3);
                 }
 
                 searcher.Dispose();
@@ -768,7 +769,7 @@ namespace DorveTra.Common
                         LFDSettingsModel.Current.I1ProCalibratorInitDone = false;
                         UIHelpers.bIsI1ProCalibratorIntialize = false;
                     }
-                    System.Windows.Forms.Cursor.Current.Dispose();
+                    System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                     break;
 
                 case (int)CalibratorType.DEV_COLOR_MUNKI:
@@ -807,7 +808,7 @@ namespace DorveTra.Common
                         LFDSettingsModel.Current.ColorMunkiCalibratorInitDone = false;
                         UIHelpers.bIsColorMunkiCalibratorIntialize = false;
                     }
-                    System.Windows.Forms.Cursor.Current.Dispose();
+                    System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                     break;
 
                 default:
