@@ -498,7 +498,7 @@ namespace DorveTra.Common
 
             try
             {
-                using (Stream stream = new FileStream(@"\temp.tmp", FileMode.Create))
+                using (Stream stream = new MemoryStream())
                 {
                     XmlSerializer serializer = new XmlSerializer(typeof(T));
                     serializer.Serialize(stream, source);
