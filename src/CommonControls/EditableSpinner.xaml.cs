@@ -177,8 +177,8 @@ namespace DorveTra.CommonControls
 			{
 				val = Math.Round(val, Precision);
 				spinnerText.Text = val.ToString(_valueFormatter, CultureInfo.CurrentCulture);
-				// Setting Text moves the caret, so it is put back one position past where it was.
-				spinnerText.CaretIndex = caretIdx + 1;
+				// Setting Text moves the caret, so it is put back where it was.
+				spinnerText.CaretIndex = caretIdx;
 			}
 		}
 
@@ -257,7 +257,7 @@ namespace DorveTra.CommonControls
 			}
 			else if (Math.Round(val, Precision) < Math.Round(Maximum, Precision))
 			{
-				val += Steps;
+				val = Math.Min(val + Steps, Maximum);
 				spinnerText.Text = val.ToString(_valueFormatter, CultureInfo.CurrentCulture);
 				RaiseValueChanged();
 			}
@@ -277,7 +277,7 @@ namespace DorveTra.CommonControls
 			}
 			else if (Math.Round(val, Precision) > Math.Round(Minimum, Precision))
 			{
-				val -= Steps;
+				val = Math.Max(val - Steps, Minimum);
 				spinnerText.Text = val.ToString(_valueFormatter, CultureInfo.CurrentCulture);
 				RaiseValueChanged();
 			}
