@@ -293,12 +293,11 @@ namespace DorveTra.CommonControls
             double result = 0;
 
             // Both sides are rounded to Precision so floating-point drift from repeated steps does
-            // not block the last step. The step is added to the raw value without clamping, so a
-            // value one step below Maximum can overshoot it. For example, Maximum 10 and Steps 3
-            // goes 9 to 12.
+            // not block the last step. The step is added to the raw value and capped at Maximum.
+            // For example, Maximum 10 and Steps 3 goes 9 to 10.
             if (double.TryParse(spinnerText.Text, out result) && Math.Round((double)result, Precision) < Math.Round((double)Maximum, Precision))
             {
-                result += Steps;
+                result = Math.Min(result + Steps, Maximum);
                 spinnerText.Text = result.ToString(_valueFormatter, CultureInfo.CurrentCulture);
                 RaiseValueChanged();
             }
@@ -308,11 +307,10 @@ namespace DorveTra.CommonControls
         {
             double result = 0;
 
-            // This mirrors Increment. The bound is checked before stepping, so the result can go
-            // below Minimum by up to one step.
+            // This mirrors Increment. The result is floored at Minimum.
             if (double.TryParse(spinnerText.Text, out result) && Math.Round((double)result, Precision) > Math.Round((double)Minimum, Precision))
             {
-                result -= Steps;
+                result = Math.Max(result - Steps, Minimum);
                 spinnerText.Text = result.ToString(_valueFormatter, CultureInfo.CurrentCulture);
                 RaiseValueChanged();
             }
