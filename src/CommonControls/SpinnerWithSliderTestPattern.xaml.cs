@@ -105,6 +105,7 @@ namespace DorveTra.CommonControls
             set
             {
                 _precision = value;
+                _valueFormatter = "0";
                 // Adds one "0" after the point for each decimal place. For example, Precision 2
                 // gives the format "0.00", so 1.234 is shown as "1.23".
                 if (value > 0)
