@@ -187,9 +187,9 @@ namespace DorveTra.GUIHelpers
                         }
                     case ACMMessageBoxType.YesNo:
                         {
-                            // Manual placement reads msgBox.Owner.Left and Top, so an owner window
-                            // must be set when setStartupLocationManual is true.
-                            if (setStartupLocationManual)
+                            // Manual placement reads msgBox.Owner.Left and Top, so it is used only
+                            // when an owner window is set.
+                            if (setStartupLocationManual && msgBox.Owner != null)
                                 msgBox = new YesNoMessageBox(msgBox.Owner, msgBox.Owner.Left, msgBox.Owner.Top, message, caption, (ACMMessageBoxResult b) => result = b);
                             else
                                 msgBox = new YesNoMessageBox(message, caption, (ACMMessageBoxResult b) => result = b);
@@ -197,7 +197,7 @@ namespace DorveTra.GUIHelpers
                         }
                     default:
                         {
-                            if (setStartupLocationManual)
+                            if (setStartupLocationManual && msgBox.Owner != null)
                             {
                                 msgBox = new OKMessageBox(msgBox.Owner, msgBox.Owner.Left, msgBox.Owner.Top, message, caption, (ACMMessageBoxResult b) => result = b);
                             }
