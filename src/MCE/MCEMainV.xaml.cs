@@ -494,7 +494,7 @@ namespace DorveTra.MCE
         /// </summary>
         private void bgwSvrReqWriteGain_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if ((bool)e.Result)
+            if (e.Error == null && (bool)e.Result)
             {
                 var buffer = new byte[7];
                 buffer[0] = 0xAA;
@@ -655,9 +655,9 @@ namespace DorveTra.MCE
             var ipWorkflow = ACMWorkflowCLIWrapper.WorkflowCLIWrapper.GetInstance();
             var workVal = 1;
 
-            // The empty list is handed over with 0 and bound as ItemsSource right away. Later
-            // refreshes show the rows as they are added.
-            bgwRead.ReportProgress(0, lstMainData);
+            // An empty list is bound as ItemsSource with 0. The filled list is handed over with
+            // 100 once every monitor is read.
+            bgwRead.ReportProgress(0, new List<DataModel.MainData>());
             bgwRead.ReportProgress(workVal);
             for (int i = 0; i < dataCount; i++)
             {
@@ -688,7 +688,7 @@ namespace DorveTra.MCE
             }
 
             Thread.Sleep(50);
-            bgwRead.ReportProgress(100);
+            bgwRead.ReportProgress(100, lstMainData);
 
         }
 
@@ -703,6 +703,7 @@ namespace DorveTra.MCE
             }
             else if (e.ProgressPercentage == 100)
             {
+                dgMain.ItemsSource = e.UserState as List<DataModel.MainData>;
                 dgMain.Items.Refresh();
                 sbtStatus.DataContext = "Read gain complete";
                 txtbAlrm.DataContext = "Ready";
@@ -732,11 +733,11 @@ namespace DorveTra.MCE
             for (int i = 0; i < monitorCnt; i++)
             {
                 var monitor = DorveTra.ViewModel.LFDSettingsModel.Current.MonitorCollection[i];
-                // Each monitor's MonID must appear in the list. A missing ID leaves data null, and
-                // a repeated ID makes SingleOrDefault throw.
+                // A monitor whose MonID is missing from the list is skipped, and a repeated ID
+                // makes SingleOrDefault throw.
                 var data = lstData.SingleOrDefault(x => x.Id == monitor.MonID);
 
-                if (data.Id == -1 || !data.Use)
+                if (data == null || data.Id == -1 || !data.Use)
                 {
                     continue;
                 }
@@ -937,8 +938,9 @@ namespace DorveTra.MCE
             for (int i = 0; i < monitorCnt; i++)
             {
                 // Grid rows are indexed by monitor position, so the grid must be in
-                // MonitorCollection order. When no grid is bound yet, every monitor is drawn.
-                if (mainData != null && !mainData[i].Use)
+                // MonitorCollection order. When no grid is bound yet, or a monitor has no row,
+                // it is drawn.
+                if (mainData != null && i < mainData.Count && !mainData[i].Use)
                 {
                     continue;
                 }
@@ -970,7 +972,7 @@ namespace DorveTra.MCE
 
         /// <summary>
         /// Turns the test pattern off on connected ACM screens whose row has Use ticked. It indexes
-        /// the grid by monitor position, so it needs a bound list in MonitorCollection order.
+        /// the grid by monitor position; a monitor without a row is cleared as well.
         /// </summary>
         private void btnClear_Click(object sender, RoutedEventArgs e)
         {
@@ -987,7 +989,7 @@ namespace DorveTra.MCE
             var monitorCnt = DorveTra.ViewModel.LFDSettingsModel.Current.MonitorCollection.Count;
             for (int i = 0; i < monitorCnt; i++)
             {
-                if (!mainData[i].Use)
+                if (mainData != null && i < mainData.Count && !mainData[i].Use)
                 {
                     continue;
                 }
