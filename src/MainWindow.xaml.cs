@@ -175,11 +175,17 @@ namespace DorveTra
         private static bool SaveLFDSettingsToFile(string fileName)
         {
             // Connection-tab updates are blocked while the model is serialized so the model does
-            // not change mid-write; the block is lifted straight after. An exception from the
-            // serializer skips the reset.
+            // not change mid-write; the block is lifted straight after, also when the serializer
+            // throws.
             DorveTra.ViewModel.LFDSettingsModel.Current.IsUpdateFromConnectionTabBlocked = true;
-            UIHelpers.SerializeToXml(DorveTra.ViewModel.LFDSettingsModel.Current, fileName);
-            DorveTra.ViewModel.LFDSettingsModel.Current.IsUpdateFromConnectionTabBlocked = false;
+            try
+            {
+                UIHelpers.SerializeToXml(DorveTra.ViewModel.LFDSettingsModel.Current, fileName);
+            }
+            finally
+            {
+                DorveTra.ViewModel.LFDSettingsModel.Current.IsUpdateFromConnectionTabBlocked = false;
+            }
             // Clearing both dirty flags marks the model as saved, so New, Open and Close stop
             // prompting.
             DorveTra.ViewModel.LFDSettingsModel.Current.IsAppDataChanged = false;
@@ -392,7 +398,14 @@ namespace DorveTra
             bool bFileSaveStatus = false;
             if (!string.IsNullOrEmpty(LFDSettingsModel.Current.SaveFilePath))
             {
-                bFileSaveStatus = SaveLFDSettingsToFile(LFDSettingsModel.Current.SaveFilePath);
+                try
+                {
+                    bFileSaveStatus = SaveLFDSettingsToFile(LFDSettingsModel.Current.SaveFilePath);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Log(ex);
+                }
             }
             //If SaveFilePath is empty (User has opened a new instance of ACM and did not save anything. Should open Save As dialog box.
             else
@@ -407,7 +420,7 @@ namespace DorveTra
             if (string.IsNullOrEmpty(LFDSettingsModel.Current.SaveFilePath))
                 SaveAs("Save"); // No file path available
             else
-                SaveLFDSettingsToFile(LFDSettingsModel.Current.SaveFilePath);
+                SaveConnectionToFile();
         }
 
         private void SaveAsCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)
@@ -462,7 +475,7 @@ namespace DorveTra
                             e.Cancel = !isDialogResultOK;
                         }
                         else
-                            SaveLFDSettingsToFile(LFDSettingsModel.Current.SaveFilePath);
+                            e.Cancel = !SaveConnectionToFile();
                         break;
                     case ACMMessageBoxResult.No:
                         break;
@@ -868,9 +881,13 @@ namespace DorveTra
                     return;
                 }
             }
-            // The last monitor in the collection becomes the display monitor. An empty collection
-            // would give index -1 and throw.
+            // The last monitor in the collection becomes the display monitor. With an empty
+            // collection nothing is shown.
             int index = DorveTra.ViewModel.LFDSettingsModel.Current.MonitorCollection.Count - 1;
+            if (index < 0)
+            {
+                return;
+            }
             DorveTra.ViewModel.LFDSettingsModel.Current.DisplayMonitor = DorveTra.ViewModel.LFDSettingsModel.Current.MonitorCollection[index];
             MceMainV mce = new MceMainV();
             mce.ShowDialog();
