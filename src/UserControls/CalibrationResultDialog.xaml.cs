@@ -2309,6 +2309,10 @@ namespace DorveTra.UserControls
                         //content-ID is a special identifier to slot the image in the correct location in the html
                         msg.AlternateViews.Add(view);
                     }
+                    else
+                    {
+                        msg.Body = htmlString;
+                    }
 
                     SaveMailMessageAsMHTML.Save(msg, htmlName);
                 }
