@@ -180,7 +180,7 @@ namespace DorveTra.UserControls
             {
                 LFDSettingsModel.Current.ConnectionObj.RefreshMonitorInfoCollection(false);
             }
-            this._rowChanged = false;
+            this._columnChanged = false;
         }
 
         private void RowsChanged(object sender, EventArgs e)
@@ -192,7 +192,7 @@ namespace DorveTra.UserControls
             {
                 LFDSettingsModel.Current.ConnectionObj.RefreshMonitorInfoCollection(false);
             }
-            this._columnChanged = false;
+            this._rowChanged = false;
         }
     }
 }
