@@ -472,7 +472,7 @@ namespace DorveTra.UserControls
             /// </summary>
             private void fineTuneBackgroundWorker_UpdateCompleted(object sender, RunWorkerCompletedEventArgs e)
             {
-                int result = (int)e.Result;
+                int result = (e.Error == null) ? (int)e.Result : NumericConstants.FineTuneErrValue;
                 var model = LFDSettingsModel.Current;
                 if (result == NumericConstants.FineTuneErrValue)
                 {
@@ -523,8 +523,9 @@ namespace DorveTra.UserControls
                             value += NOVATEK2014_RGB_OFFSET;
 
                         }
-                        workflowCLIWrapper.HandleFineTuneSliders(false, 0, value, ref errResult, isEepromApplyChecked,
-                            lfdSettingsModel.DisplayMonitor.SeriesName == "GENOA");
+                        workflowCLIWrapper.HandleFineTuneSliders(false, 0, value, ref errResult,
+                            isEepromApplyChecked && !lfdSettingsModel.DisplayMonitor.IsFutureMarsModel && lfdSettingsModel.DisplayMonitor.SeriesName != "NOVATEK2014",
+                            !lfdSettingsModel.DisplayMonitor.IsFutureMarsModel && lfdSettingsModel.DisplayMonitor.SeriesName == "GENOA");
                     }
                     else
                     {
