@@ -682,7 +682,7 @@ namespace DorveTra.UserControls
 
             private void moreFineTuneBackgroundWorker_UpdateCompleted(object sender, RunWorkerCompletedEventArgs e)
             {
-                int err = (int)e.Result;
+                int err = (e.Error == null) ? (int)e.Result : DorveTra.Common.NumericConstants.FineTuneErrValue;
                 
                 LFDSettingsModel model = LFDSettingsModel.Current;
                 // On failure, the model is put back to its Prev values. On success, the Prev
