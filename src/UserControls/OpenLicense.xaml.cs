@@ -41,7 +41,7 @@ namespace DorveTra.UserControls
                 // The range spans the whole document, so loading replaces any content set in the
                 // XAML.
                 var tr = new TextRange(rtxtEULA.Document.ContentStart, rtxtEULA.Document.ContentEnd);
-                using (var fs = new FileStream(folderName, FileMode.OpenOrCreate))
+                using (var fs = new FileStream(folderName, FileMode.Open, FileAccess.Read))
                 {
                     tr.Load(fs, DataFormats.Rtf);
                 }
