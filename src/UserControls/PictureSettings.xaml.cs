@@ -171,11 +171,11 @@ namespace DorveTra.UserControls
                 // CT2XY is called only when ct lies within the displayed monitor's
                 // colour-temperature range; outside it, targetx and targety stay at 0.0 and those
                 // zeros are what get written to X and Y below.
-                if(targetx != double.NaN)
+                if(!double.IsNaN(targetx))
                 {
                     monitor.PictureSettingsObj.X = targetx;
                 }
-                if(targety != double.NaN)
+                if(!double.IsNaN(targety))
                 {
                     monitor.PictureSettingsObj.Y = targety;
                 }
@@ -359,8 +359,9 @@ namespace DorveTra.UserControls
             {
                 WorkflowCLIWrapper workflowWrapper = WorkflowCLIWrapper.GetInstance();
                 workflowWrapper.XY2CT(pictureSettings.X, pictureSettings.Y, ref ct);
-                if (ct != double.NaN)
+                if (!double.IsNaN(ct))
                     return ct;
+                ct = 0;
             }
             return ct;
         }
