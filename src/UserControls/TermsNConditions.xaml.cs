@@ -29,7 +29,7 @@ namespace DorveTra.UserControls
             if (File.Exists(path))
             {
                 TextRange range = new TextRange(rtxtEULA.Document.ContentStart, rtxtEULA.Document.ContentEnd);
-                using (FileStream fStream = new FileStream(path, FileMode.OpenOrCreate))
+                using (FileStream fStream = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
                     range.Load(fStream, DataFormats.Rtf);
                 }
