@@ -96,6 +96,11 @@ namespace DorveTra.UserControls
         {
             IDisposable BackGroupWkr = sender as IDisposable;
             if (BackGroupWkr != null) { BackGroupWkr.Dispose(); }
+            if (e.Error != null)
+            {
+                Logger.Log(e.Error);
+                LFDSettingsModel.Current.ConnectionObj.ResetCallback();
+            }
             this.pleaseWaitWindow.Close();
         }
 
@@ -111,8 +116,11 @@ namespace DorveTra.UserControls
         {
             // Pushes the slider value into the model first, so the volume read below is the one on
             // screen.
-            be = sldrVolume.GetBindingExpression(SpinnerWithSlider.ControlValueProperty);
-            be.UpdateSource();
+            this.Dispatcher.Invoke(new Action(() =>
+            {
+                be = sldrVolume.GetBindingExpression(SpinnerWithSlider.ControlValueProperty);
+                be.UpdateSource();
+            }));
             LFDSettingsModel lfdSetting = LFDSettingsModel.Current;
             lfdSetting.ConnectionObj.SetCallbackForMonitorSettings();
             if (lfdSetting.MonitorCollection.Count > 0)
