@@ -31,7 +31,7 @@ namespace DorveTra.UserControls
             var customControl = d as Monitor;
             if (customControl != null)
             {
-                SetText(e.NewValue.ToString());
+                SetText(e.NewValue as string ?? string.Empty);
             }
         }
 
