@@ -83,7 +83,7 @@ namespace DorveTra.UserControls
                 if (tabItem.SelectedIndex == 5)
                 {
                     var monitor = LFDSettingsModel.Current.DisplayMonitor;
-                    if (monitor.MonitorType != MonitorTypeEnum.ACM)
+                    if (monitor == null || monitor.MonitorType != MonitorTypeEnum.ACM)
                     {
                         e.Handled = false;
                         // The revert is deferred until the current selection change has finished.
