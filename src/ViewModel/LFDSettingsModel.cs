@@ -272,7 +272,14 @@ namespace DorveTra.ViewModel
                              ( lfdMatrix [ ctr - ONE, ZERO ].RCMonitorArea.Width / TWO );
                         
                         cPoint.Y = lfdMatrix [ ctr - ONE, ZERO ].RCMonitorArea.Bottom + OFFSET;
-                        scr = ScreenFromPoint ( cPoint );                        
+                        scr = ScreenFromPoint ( cPoint );
+                        if ( scr != null )
+                        {
+                            lfdMatrix [ ctr, ZERO ].RCMonitorArea = scr.Bounds;
+                            lfdMatrix [ ctr, ZERO ].SequenceNumber = ++count;
+                            _monitorCollection [ count ].VirtualScreenRect = scr.Bounds;
+                            lastAdded = true;
+                        }
                     }
 
                     // When no screen lies below the previous row's first cell, each placed cell of
@@ -320,7 +327,7 @@ namespace DorveTra.ViewModel
                         for ( ctr1 = ZERO; ctr1 < columns; ctr1++ )
                         {
                             scr = null;
-                            if ( lastAdded &&
+                            if ( lastAdded && ctr1 + ONE < columns &&
                                 lfdMatrix [ ctr, ctr1 ].SequenceNumber != -ONE )
                             {
                                 // The probe sits 50 px past the cell's right edge at its vertical
@@ -337,8 +344,8 @@ namespace DorveTra.ViewModel
 
                             if ( scr != null )
                             {
-                                lfdMatrix [ ctr, ctr1 ].RCMonitorArea = scr.Bounds;
-                                    lfdMatrix [ ctr, ctr1 ].SequenceNumber = ++count;
+                                lfdMatrix [ ctr, ctr1 + ONE ].RCMonitorArea = scr.Bounds;
+                                    lfdMatrix [ ctr, ctr1 + ONE ].SequenceNumber = ++count;
                                 // Same numbering as in the branch above: the n-th screen found is
                                 // written to collection index n.
                                 _monitorCollection [ count ].VirtualScreenRect = scr.Bounds;
