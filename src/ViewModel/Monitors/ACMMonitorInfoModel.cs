@@ -61,7 +61,7 @@ namespace DorveTra.ViewModel.Monitors
                     case CalibrationType.Emulation:
                         return Emulate(calibratorID);
                     case CalibrationType.MGAAlgorithm:
-                        CalibratorObj = new MGACalibration();
+                        Calibration = new MGACalibration();
                         break;
                 }
 
