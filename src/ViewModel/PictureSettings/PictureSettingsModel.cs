@@ -360,7 +360,7 @@ namespace DorveTra.ViewModel.PictureSettings
             set
             {
                 _uniformitySizeMatrix = value;
-                OnPropertyChanged("UniformityMatrix");
+                OnPropertyChanged("UniformitySizeMatrix");
             }
         }
 
