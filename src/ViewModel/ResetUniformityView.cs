@@ -111,12 +111,15 @@ namespace DorveTra.ViewModel
                     }
                 }
             }
-            else if(LFDSettingsModel.Current.DisplayMonitor.IsMonitorSelected)
+            else
             {
-                if (LFDSettingsModel.Current.DisplayMonitor.MonitorStatus != Status.NotConnected
-                    && LFDSettingsModel.Current.DisplayMonitor.MonitorType == MonitorTypeEnum.ACM)
+                foreach (MonitorInfoModel mon in LFDSettingsModel.Current.MonitorCollection)
                 {
-                    workflowCLIWrapper.UniformityResetOperation(LFDSettingsModel.Current.DisplayMonitor.VideoWallDataIndex);
+                    if (mon.IsMonitorSelected && mon.MonitorStatus != Status.NotConnected
+                        && mon.MonitorType == MonitorTypeEnum.ACM)
+                    {
+                        workflowCLIWrapper.UniformityResetOperation(mon.VideoWallDataIndex);
+                    }
                 }
             }
         }
