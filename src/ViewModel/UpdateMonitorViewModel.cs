@@ -364,9 +364,9 @@ namespace DorveTra.ViewModel
                 if (!string.IsNullOrEmpty(displayMonitorVersion))
                 {
                     // The tag is everything before the last '-' of the display monitor's version,
-                    // e.g. "ABC-1010.5" gives "ABC". A version with no '-' makes LastIndexOf
-                    // return -1 and Substring throw.
-                    displayMonitorVersionTag = displayMonitorVersion.Substring(0, displayMonitorVersion.LastIndexOf('-'));
+                    // e.g. "ABC-1010.5" gives "ABC". A version with no '-' is used whole as the tag.
+                    int displayMonitorDashIndex = displayMonitorVersion.LastIndexOf('-');
+                    displayMonitorVersionTag = displayMonitorDashIndex >= 0 ? displayMonitorVersion.Substring(0, displayMonitorDashIndex) : displayMonitorVersion;
                     // Only monitors whose version contains the display monitor's tag are kept.
                     // Checked monitors come first, then they are ordered by port or IP and then by
                     // device ID. If the display monitor is not in the list or has no version, the
@@ -516,6 +516,12 @@ namespace DorveTra.ViewModel
             }
             catch (Exception)
             {
+                foreach (var item in UpdateMonitorCollection)
+                {
+                    item.CanUpdateBePerformed = null;
+                }
+                FirmwarePath = string.Empty;
+                EnableUpdate = false;
             }
         }
 
