@@ -33,6 +33,11 @@ namespace DorveTra.Calibration
         private bool isC4CommandSupported;
 
         /// <summary>
+        /// Result list of a run whose worker ended with an exception.
+        /// </summary>
+        private List<object> failedRunResult;
+
+        /// <summary>
         /// Lets corrupted-state exceptions raised inside the native wrappers reach managed handlers
         /// instead of ending the process unseen.
         /// </summary>
@@ -193,6 +198,7 @@ namespace DorveTra.Calibration
             {
                 calibNonCM5.Result = false;
                 e.Result = doWorkResult;
+                failedRunResult = doWorkResult;
                 throw;
             }
 
@@ -212,14 +218,14 @@ namespace DorveTra.Calibration
                 CalibrationBase.ResetEscKeyPressed();
 
                 // The error is reported, but processing goes on and records the failed result
-                // using the list DoWork set before rethrowing.
+                // using the list DoWork stored before rethrowing.
                 if (e.Error != null)
                 {
                     Common.ExceptionManager.HandleException(new Exception(e.Error.Message));
                 }
 
                 // The list order is fixed by DoWork: monitor first, then the calibration object.
-                List<object> parameter = (List<object>)e.Result;
+                List<object> parameter = (List<object>)(e.Error != null ? failedRunResult : e.Result);
                 AutoCalibrationNonCM5 calibNonCM5 = (AutoCalibrationNonCM5)parameter[1];
 
                 MonitorInfoModel calibratingMonitor = (MonitorInfoModel)parameter[0];
