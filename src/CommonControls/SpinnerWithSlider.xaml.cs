@@ -388,9 +388,8 @@ namespace DorveTra.CommonControls
             }
             else if (Math.Round(spinnerValue, Precision) < Math.Round(Maximum, Precision))
             {
-                // There is no clamp after stepping, so the text can exceed Maximum by less than
-                // one step until Validate runs.
-                spinnerValue += Steps;
+                // The step is capped at Maximum.
+                spinnerValue = Math.Min(spinnerValue + Steps, Maximum);
                 spinnerText.Text = spinnerValue.ToString(_valueFormatter, CultureInfo.CurrentCulture);
             }
             else
@@ -411,7 +410,7 @@ namespace DorveTra.CommonControls
             }
             else if (Math.Round(spinnerValue, Precision) > Math.Round(Minimum, Precision))
             {
-                spinnerValue -= Steps;
+                spinnerValue = Math.Max(spinnerValue - Steps, Minimum);
                 spinnerText.Text = spinnerValue.ToString(_valueFormatter, CultureInfo.CurrentCulture);
             }
             else
