@@ -33,9 +33,14 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>The dialog opened on a wall of two monitors (monitor 1 selected) and a package chosen.</summary>
-        private object Open(string info)
+        private object Open(string info, string firmware = null)
         {
             ProgramWall.Build(2, 0);
+            if (firmware != null)
+            {
+                ProgramWall.Set(ProgramWall.Sim(0), "Firmware", firmware);
+                ProgramWall.Set(ProgramWall.Sim(1), "Firmware", firmware);
+            }
             string folder = Path.Combine(root, "fw");
             foreach (string file in new[] { Path.Combine(root, "info.txt"), Path.Combine(folder, "pkg\\info.txt"), Path.Combine(folder, "pkg\\bin\\fw.msd") })
             {
@@ -82,6 +87,19 @@ namespace AlbeRex.Tests
         public void PackageOfAnotherModelIsRefused()
         {
             object dialog = Open("OTHER 1011\n");
+            Assert.Equal(new object[] { null, null }, Rows(dialog, "CanUpdateBePerformed"));
+            Assert.False(ProgramWall.Get<bool>(dialog, "EnableUpdate"));
+
+            // An info.txt without a version number, chosen after a package that was accepted.
+            dialog = Open("SIM 1011\n");
+            File.WriteAllText(Path.Combine(root, "fw", "pkg\\info.txt"), "SIM1012\n");
+            ProgramWall.Call(dialog, "ReadFirmwareFileVersion");
+            ProgramWall.Call(dialog, "EnableDisableUpdateButton");
+            Assert.Equal(new object[] { null, null }, Rows(dialog, "CanUpdateBePerformed"));
+            Assert.False(ProgramWall.Get<bool>(dialog, "EnableUpdate"));
+
+            // Monitors whose firmware version has no '-' are listed, and the package is refused.
+            dialog = Open("SIM 1011\n", "SIM1010");
             Assert.Equal(new object[] { null, null }, Rows(dialog, "CanUpdateBePerformed"));
             Assert.False(ProgramWall.Get<bool>(dialog, "EnableUpdate"));
         }

@@ -46,6 +46,11 @@ namespace AlbeRex.Tests
             Assert.Equal(new[] { "300 250 200 50 False", "256 256 256 70 False" }, ProgramWall.Sims(m =>
                 string.Join(" ", ProgramWall.Get<int[]>(m, "State.Gain")) + " " + ProgramWall.Get<int>(m, "State.Backlight") + " " + ProgramWall.Get<bool>(m, "Selected")));
             Assert.Equal(300u, wall[0].FineTuneObj.RGain);
+
+            // A grid opened from a file may lack a monitor's row: that monitor is left as it is.
+            ProgramWall.Work(window, "bgwWriteGain_DoWork", new List<MainData> { new MainData(2) { R_Gain = 100, G_Gain = 120, B_Gain = 140, Backlight = 30 } });
+            Assert.Equal(new[] { "300 250 200 50", "100 120 140 30" }, ProgramWall.Sims(m =>
+                string.Join(" ", ProgramWall.Get<int[]>(m, "State.Gain")) + " " + ProgramWall.Get<int>(m, "State.Backlight")));
         }
 
         [Fact]

@@ -95,10 +95,10 @@ namespace AlbeRex.Tests
         }
 
         [Fact]
-        public void UniformityResetClearsTheDisplayedThenAllAcmMonitors()
+        public void UniformityResetClearsTheTickedThenAllAcmMonitors()
         {
-            ProgramWall.Build(3, 0);
-            ProgramWall.Set(Settings.MonitorCollection[2], "_monitorType", MonitorTypeEnum.NonACM);
+            ProgramWall.Build(4, 0, 1);
+            ProgramWall.Set(Settings.MonitorCollection[3], "_monitorType", MonitorTypeEnum.NonACM);
             foreach (object sim in ProgramWall.Sims(m => m))
             {
                 ProgramWall.Set(ProgramWall.Get<object>(sim, "State"), "Zone", new double[27]);
@@ -106,11 +106,11 @@ namespace AlbeRex.Tests
 
             var reset = new ResetUniformityView();
             ProgramWall.Work(reset, "ResetUniformityBackgroundWorker_DoWork");
-            Assert.Equal(new[] { true, false, false }, ProgramWall.Sims(m => ProgramWall.Get<double[]>(m, "State.Zone") == null));
+            Assert.Equal(new[] { true, true, false, false }, ProgramWall.Sims(m => ProgramWall.Get<double[]>(m, "State.Zone") == null));
 
             reset.ResetUnifBtnMonSel = MonitorsSelection.All;
             ProgramWall.Work(reset, "ResetUniformityBackgroundWorker_DoWork");
-            Assert.Equal(new[] { true, true, false }, ProgramWall.Sims(m => ProgramWall.Get<double[]>(m, "State.Zone") == null));
+            Assert.Equal(new[] { true, true, true, false }, ProgramWall.Sims(m => ProgramWall.Get<double[]>(m, "State.Zone") == null));
         }
     }
 }
