@@ -121,7 +121,7 @@ namespace DorveTra.UserControls
 				 ///When the background thread is complete, indicated by the worker_RunWorkerCompleted, 
 				 ///it sends an event back to the calling object to set the progress window Visibility to False.
                  progressWindow.ShowDialog();
-                 System.Windows.Forms.Cursor.Current.Dispose();
+                 System.Windows.Forms.Cursor.Current = Cursors.Default;
 				
             }       
         }
@@ -165,7 +165,7 @@ namespace DorveTra.UserControls
                 progressWindow.Close();		
             }
 			
-            System.Windows.Forms.Cursor.Current.Dispose();
+            System.Windows.Forms.Cursor.Current = Cursors.Default;
 		}
 
         /// <summary>
