@@ -315,7 +315,7 @@ namespace DorveTra.MCE
                 // HandleFineTuneSliders acts on the selected monitors, so each one is selected
                 // just for its own writes and deselected afterwards.
                 videoWall.SetMonitorSelected(monitor.VideoWallDataIndex, true);
-                var isFutureMars = monitor.SeriesName == "GENOA";
+                var isGenoa = monitor.SeriesName == "GENOA";
 
                 // Channels that are not written keep FineTuneErrValue. The checks below only read
                 // a return value when that channel was actually written.
@@ -354,12 +354,12 @@ namespace DorveTra.MCE
                 }
                 else
                 {
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain, ref rGainRet, true, isFutureMars);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain, ref gGainRet, true, isFutureMars);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain, ref bGainRet, true, isFutureMars);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain, ref rGainRet, true, isGenoa);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain, ref gGainRet, true, isGenoa);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain, ref bGainRet, true, isGenoa);
                 }
                 // Backlight is written the same way for every model.
-                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, json_item.BackLight, ref backlightRet, true, isFutureMars);
+                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, json_item.BackLight, ref backlightRet, true, isGenoa);
 
                 videoWall.SetMonitorSelected(monitor.VideoWallDataIndex, false);
 
@@ -753,7 +753,7 @@ namespace DorveTra.MCE
                 // acts on the selected ones.
                 var videoWall = VideoWallUtilityCLIWrapper.CVideoWallUtility.GetInstance();
                 videoWall.SetMonitorSelected(monitor.VideoWallDataIndex, true);
-                var isFutureMars = monitor.SeriesName == "GENOA";
+                var isGenoa = monitor.SeriesName == "GENOA";
 
                 int rGainRet = NumericConstants.FineTuneErrValue, gGainRet = NumericConstants.FineTuneErrValue, bGainRet = NumericConstants.FineTuneErrValue;
                 int backlightRet = NumericConstants.FineTuneErrValue;
@@ -782,11 +782,11 @@ namespace DorveTra.MCE
                 }
                 else
                 {
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain, ref rGainRet, true, isFutureMars);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain, ref gGainRet, true, isFutureMars);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain, ref bGainRet, true, isFutureMars);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain, ref rGainRet, true, isGenoa);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain, ref gGainRet, true, isGenoa);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain, ref bGainRet, true, isGenoa);
                 }
-                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, data.Backlight, ref backlightRet, true, isFutureMars);
+                if (isBacklightDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.Backlight, data.Backlight, ref backlightRet, true, isGenoa);
 
 
                 videoWall.SetMonitorSelected(monitor.VideoWallDataIndex, false);
