@@ -153,16 +153,16 @@ namespace DorveTra.UserControls
                 WorkflowCLIWrapper workflowCLIWrapper = WorkflowCLIWrapper.GetInstance();
                 LFDSettingsModel model = LFDSettingsModel.Current;
                 MonitorInfoModel selectedMonitor = null;
-                bool AssetManagement = false;
+                bool isEepromApplyChecked = false;
                 if (model.EepromApply == EepromApplyCurrentAllSource.AllSource)
                 {
-                    AssetManagement = true;
+                    isEepromApplyChecked = true;
                 }
                 if (FineTuneModel.GetSelectedMonitor(ref selectedMonitor) && selectedMonitor != null)
                 {
                     if (selectedMonitor.MonitorType == MonitorTypeEnum.ACM)
                     {
-                        workflowCLIWrapper.ResetCalibrationCM5(selectedMonitor.VideoWallDataIndex, AssetManagement);
+                        workflowCLIWrapper.ResetCalibrationCM5(selectedMonitor.VideoWallDataIndex, isEepromApplyChecked);
                     }
                     else
                     {
