@@ -208,7 +208,7 @@ namespace DorveTra.UserControls
         private void CheckForUpdate()
         {
             string downloadURL = string.Empty;
-            string versionFile = string.Empty;
+            string fileSize = string.Empty;
             latestVersion = string.Empty;
             string assemblyVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             currentVersion = assemblyVersion.Replace(".", string.Empty);
@@ -217,7 +217,7 @@ namespace DorveTra.UserControls
                 // On success, currentVersion receives the formatted newer version and
                 // latestVersion the running version. The CurrentVersion and LastVersion bindings
                 // display them in that order.
-                if (UIHelpers.GetNewVersionDetails(currentVersion, ref downloadURL, ref latestVersion, ref versionFile))
+                if (UIHelpers.GetNewVersionDetails(currentVersion, ref downloadURL, ref latestVersion, ref fileSize))
                 {
                     _downloadURL = downloadURL;
                     currentVersion = UIHelpers.FormatVersion(latestVersion);

@@ -194,12 +194,12 @@ namespace DorveTra.UserControls
 
             string m_strFileVersion = fileversion.Replace(".", "");
             string outputversion = string.Empty;
-            string m_bVerMatched = string.Empty;
+            string fileSize = string.Empty;
 
             try
             {
 
-                if (DorveTra.Common.UIHelpers.GetNewVersionDetails(m_strFileVersion, ref strURL, ref outputversion, ref m_bVerMatched))
+                if (DorveTra.Common.UIHelpers.GetNewVersionDetails(m_strFileVersion, ref strURL, ref outputversion, ref fileSize))
                 {
                     // The progress window is closed on every path before another dialog or the
                     // main window appears.
@@ -212,7 +212,7 @@ namespace DorveTra.UserControls
                     {
                         // Once a download is started, the main window is not opened and this
                         // window stays.
-                        DorveTra.Common.UIHelpers.DownloadBinaryFromURL(strURL, m_bVerMatched);
+                        DorveTra.Common.UIHelpers.DownloadBinaryFromURL(strURL, fileSize);
                         DorveTra.Common.UIHelpers.IsCheckForUpdate = true;
                     }
                     else

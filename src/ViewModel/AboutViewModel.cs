@@ -247,7 +247,7 @@ namespace DorveTra.ViewModel
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions]
         private void CheckForUpdate()
         {
-            string downloadId = string.Empty;
+            string fileSize = string.Empty;
             string osVersion = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             string osversionzip = osVersion.Replace(".", "");
             LastVersion = osVersion;
@@ -255,7 +255,7 @@ namespace DorveTra.ViewModel
             {
                 // On success the helper fills downloadURL and the lastVersion field directly,
                 // bypassing the property setter; LastVersion is then reset to the running version.
-                if (UIHelpers.GetNewVersionDetails(osversionzip, ref downloadURL, ref lastVersion, ref downloadId))
+                if (UIHelpers.GetNewVersionDetails(osversionzip, ref downloadURL, ref lastVersion, ref fileSize))
                 {
                     CurrentVersion = UIHelpers.FormatVersion(lastVersion);
                     LastVersion = osVersion;
