@@ -185,11 +185,11 @@ namespace DorveTra.UserControls
         {
             string strURL = string.Empty;
 
-            ProgressBarIndeterminate browserInstance = new ProgressBarIndeterminate();
+            ProgressBarIndeterminate progressWindow = new ProgressBarIndeterminate();
 
-            browserInstance.textBox1.Content =
+            progressWindow.lblMessage.Content =
                 "Checking for Update..Please wait.";
-            browserInstance.Show();
+            progressWindow.Show();
             string fileversion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
 
             string m_strFileVersion = fileversion.Replace(".", "");
@@ -203,7 +203,7 @@ namespace DorveTra.UserControls
                 {
                     // The progress window is closed on every path before another dialog or the
                     // main window appears.
-                    browserInstance.Close();
+                    progressWindow.Close();
 
                     //messagebox to ask whether or not to download the setup file
                     string message = "A newer version of this software is available.\nDo you want to install?";
@@ -222,13 +222,13 @@ namespace DorveTra.UserControls
                 }
                 else
                 {
-                    browserInstance.Close();
+                    progressWindow.Close();
                     this.GoToMainApp();
                 }
             }
             catch (Exception ex)
             {
-                browserInstance.Close();
+                progressWindow.Close();
                 DorveTra.Common.Logger.Log(ex);
                 this.GoToMainApp();
             }
