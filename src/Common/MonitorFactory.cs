@@ -113,11 +113,11 @@ namespace DorveTra.Common
             NonACMMonitorInfoModel monitorinfo = null;
             string ser = FindSeriesName(id, modelName);
             Logger.Log("Model Name:" + modelName + ", C4 Series Name:" + c4seriesname + ", Series Name:" + ser, LoggingType.Info);
-            bool flag = false;
+            bool isC4SeriesUsed = false;
             if (ser == string.Empty)
             {
                 ser = c4seriesname;
-                flag = true;
+                isC4SeriesUsed = true;
             }
 
             switch (ser)
@@ -158,7 +158,7 @@ namespace DorveTra.Common
                     break;
             }
 
-            if (flag)
+            if (isC4SeriesUsed)
             {
                 monitorinfo = UpdateFineTuneRange(monitorinfo, c4seriesname);
             }
