@@ -82,7 +82,7 @@ namespace DorveTra.UserControls
             CalibrationMethods.Current.DeviceType = (ACMCalibratorDeviceType)CalibratorHelper.SelectCalibDevice();
         }
 
-        private void radioButton1_Checked(object sender, RoutedEventArgs e)
+        private void radioCurrentSource_Checked(object sender, RoutedEventArgs e)
         {
             LFDSettingsModel.Current.EepromApply = EepromApplyCurrentAllSource.CurrentSource;
         }
@@ -103,14 +103,14 @@ namespace DorveTra.UserControls
             CalibrationMethods.Current.CalibrateMonitors();
         }
 
-        private void radioButton2_Click(object sender, RoutedEventArgs e)
+        private void radioAllSources_Click(object sender, RoutedEventArgs e)
         {
             LFDSettingsModel.Current.EepromApply = EepromApplyCurrentAllSource.AllSource;
         }
 
         /// <summary>
         /// Restores the radio from the model only if that button is enabled; otherwise neither is
-        /// checked here. Checking radioButton1 raises its Checked handler, which writes back the
+        /// checked here. Checking radioCurrentSource raises its Checked handler, which writes back the
         /// same value.
         /// </summary>
         private void Grid_Loaded(object sender, RoutedEventArgs e)
@@ -118,15 +118,15 @@ namespace DorveTra.UserControls
             switch (LFDSettingsModel.Current.EepromApply)
             {
                 case EepromApplyCurrentAllSource.CurrentSource:
-                    if (radioButton1.IsEnabled)
+                    if (radioCurrentSource.IsEnabled)
                     {
-                        radioButton1.IsChecked = true;
+                        radioCurrentSource.IsChecked = true;
                     }
                     break;
                 case EepromApplyCurrentAllSource.AllSource:
-                    if (radioButton2.IsEnabled)
+                    if (radioAllSources.IsEnabled)
                     {
-                        radioButton2.IsChecked = true;
+                        radioAllSources.IsChecked = true;
                     }
                     break;
             }

@@ -1552,12 +1552,12 @@ namespace DorveTra.UserControls
         /// <summary>
         /// This sets EepromApply, which is read by the reset, slider and remove paths.
         /// </summary>
-        private void radioButton1_Click(object sender, RoutedEventArgs e)
+        private void radioCurrentSource_Click(object sender, RoutedEventArgs e)
         {
             LFDSettingsModel.Current.EepromApply = Common.EepromApplyCurrentAllSource.CurrentSource;
         }
 
-        private void radioButton2_Click(object sender, RoutedEventArgs e)
+        private void radioAllSources_Click(object sender, RoutedEventArgs e)
         {
             LFDSettingsModel.Current.EepromApply = Common.EepromApplyCurrentAllSource.AllSource;
         }
@@ -1571,16 +1571,16 @@ namespace DorveTra.UserControls
             switch (LFDSettingsModel.Current.EepromApply)
             {
                 case EepromApplyCurrentAllSource.CurrentSource:
-                    if (radioButton1.IsEnabled)
+                    if (radioCurrentSource.IsEnabled)
                     {
-                        radioButton1.IsChecked = true;
+                        radioCurrentSource.IsChecked = true;
                     }
                     break;
 
                 case EepromApplyCurrentAllSource.AllSource:
-                    if (radioButton2.IsEnabled)
+                    if (radioAllSources.IsEnabled)
                     {
-                        radioButton2.IsChecked = true;
+                        radioAllSources.IsChecked = true;
                     }
                     break;
 
