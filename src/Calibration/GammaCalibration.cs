@@ -82,7 +82,7 @@ namespace DorveTra.Calibration
 
             // In broadcasting mode the target luminance, colour temperature and x/y are sent to
             // the calibration; otherwise the coordinates are sent as zero.
-            if (UIHelpers.IsGeneralPictureMode == PictureSettingMode.Broadcasting)
+            if (UIHelpers.PictureMode == PictureSettingMode.Broadcasting)
             {
                 gammaCorrection.UseCustomValues = true;
                 gammaCorrection.Luminance = _3dLut.TargetLuminance;

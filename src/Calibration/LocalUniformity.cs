@@ -94,7 +94,7 @@ namespace DorveTra.Calibration
 
             // Broadcasting mode measures against the picture setting's own targets; other modes
             // clear x and y and let the workflow choose its targets.
-            if (UIHelpers.IsGeneralPictureMode == PictureSettingMode.Broadcasting)
+            if (UIHelpers.PictureMode == PictureSettingMode.Broadcasting)
             {
                 localUniformityData.UseCustomValues = true;
                 //Use Current Settings for Calibration

@@ -51,7 +51,7 @@ namespace DorveTra.Common
             set;
         }
 
-        public static PictureSettingMode IsGeneralPictureMode
+        public static PictureSettingMode PictureMode
         {
             get;
             set;

@@ -80,7 +80,7 @@ namespace DorveTra.Converters
         public object Convert(object[] value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             Visibility visib = Visibility.Collapsed;
-            if(((MonitorTypeEnum)value[0]) == MonitorTypeEnum.ACM && ((GammaOption)value[1]) == GammaOption.NotUse &&  UIHelpers.IsGeneralPictureMode == PictureSettingMode.General)
+            if(((MonitorTypeEnum)value[0]) == MonitorTypeEnum.ACM && ((GammaOption)value[1]) == GammaOption.NotUse &&  UIHelpers.PictureMode == PictureSettingMode.General)
             {
                 visib = Visibility.Visible;
             }
@@ -99,7 +99,7 @@ namespace DorveTra.Converters
         public object Convert(object[] value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             Visibility visib = Visibility.Collapsed;
-            if (((MonitorTypeEnum)value[0]) == MonitorTypeEnum.ACM && ((GammaOption)value[1]) == GammaOption.DICOMCurve && UIHelpers.IsGeneralPictureMode == PictureSettingMode.General)
+            if (((MonitorTypeEnum)value[0]) == MonitorTypeEnum.ACM && ((GammaOption)value[1]) == GammaOption.DICOMCurve && UIHelpers.PictureMode == PictureSettingMode.General)
             {
                 visib = Visibility.Visible;
             }

@@ -868,9 +868,9 @@ namespace DorveTra.UserControls
             else
             {
                 LFDSettingsModel.Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility =
-                DorveTra.Common.UIHelpers.IsGeneralPictureMode;
+                DorveTra.Common.UIHelpers.PictureMode;
 
-                var IsGeneralPictureMode = DorveTra.Common.UIHelpers.IsGeneralPictureMode ==
+                var IsGeneralPictureMode = DorveTra.Common.UIHelpers.PictureMode ==
                 PictureSettingMode.Broadcasting;
 
                 LFDSettingsModel.Current.DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(

@@ -102,7 +102,7 @@ namespace DorveTra.UserControls
                     //Picture Setting constant
                     var picturesetting = XMLHelper.SelectElement(doc, StringConstants.CONFIG_PICTUREMODE_ELEMENT);
                     var picturesettingStatus = XMLHelper.GetAttribute(picturesetting, StringConstants.CONFIG_PICTUREMODE_SETTINGS_ELEMENT);
-                    DorveTra.Common.UIHelpers.IsGeneralPictureMode = picturesettingStatus == "true" ? PictureSettingMode.General : PictureSettingMode.Broadcasting;
+                    DorveTra.Common.UIHelpers.PictureMode = picturesettingStatus == "true" ? PictureSettingMode.General : PictureSettingMode.Broadcasting;
 
                     #region Uniformity Setting
 
@@ -126,7 +126,7 @@ namespace DorveTra.UserControls
                     // On any failure here, gamma and picture mode fall back to Use and General.
                     // The uniformity settings keep whatever values they already had.
                     DorveTra.Common.UIHelpers.IsGammaVerification = GammaVerificationStatus.Use;
-                    DorveTra.Common.UIHelpers.IsGeneralPictureMode = PictureSettingMode.General;
+                    DorveTra.Common.UIHelpers.PictureMode = PictureSettingMode.General;
                 }
 
                 #endregion GammaVerification

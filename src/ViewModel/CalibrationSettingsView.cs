@@ -15,7 +15,7 @@ namespace DorveTra.ViewModel
     {
         #region Private Member
 
-        private PictureSettingMode _pictureModeSel = UIHelpers.IsGeneralPictureMode;
+        private PictureSettingMode _pictureModeSel = UIHelpers.PictureMode;
         private GammaVerificationStatus _gammaVerBtnUseSel = UIHelpers.IsGammaVerification;
         private UniformityVerificationSetting _uniVerSel = UIHelpers.UniVerSetting;
         private UniformityProceedSetting _uniProceedSel = UIHelpers.UniProceedSetting;  
@@ -109,7 +109,7 @@ namespace DorveTra.ViewModel
         /// </summary>
         private void OnPictureApplyBtnClick()
         {
-            UIHelpers.IsGeneralPictureMode = PictureModeSel;
+            UIHelpers.PictureMode = PictureModeSel;
 
             UpdateConfigXML(false);
             var monitorModelObj = LFDSettingsModel.Current.DisplayMonitor as ViewModel.Monitors.MonitorInfoModel;
@@ -123,10 +123,10 @@ namespace DorveTra.ViewModel
             }
             else
             {
-                monitorModelObj.PictureSettingsObj.BroadCasteModeCtrlVisibility = UIHelpers.IsGeneralPictureMode;
+                monitorModelObj.PictureSettingsObj.BroadCasteModeCtrlVisibility = UIHelpers.PictureMode;
 
                 // The picture controls are enabled only in Broadcasting mode.
-                bool enable = UIHelpers.IsGeneralPictureMode == PictureSettingMode.Broadcasting ? true : false;
+                bool enable = UIHelpers.PictureMode == PictureSettingMode.Broadcasting ? true : false;
 
                 monitorModelObj.PictureSettingsObj.
                     UpdatePictureSettingCtrls(UserControls.PictureSettings.Instance, enable);
@@ -172,7 +172,7 @@ namespace DorveTra.ViewModel
             else
             {
                 xElement = QuavilorVD.CommonMiddleware.CommonUtility.Net.XMLHelper.SelectElement(xDoc, StringConstants.CONFIG_PICTUREMODE_ELEMENT);
-                var isGeneralPictureMode = UIHelpers.IsGeneralPictureMode == PictureSettingMode.General ? true : false;
+                var isGeneralPictureMode = UIHelpers.PictureMode == PictureSettingMode.General ? true : false;
                 QuavilorVD.CommonMiddleware.CommonUtility.Net.XMLHelper.SetAttribute(xElement,
                     StringConstants.CONFIG_PICTUREMODE_SETTINGS_ELEMENT, isGeneralPictureMode);
             }

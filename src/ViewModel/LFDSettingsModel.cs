@@ -525,8 +525,8 @@ namespace DorveTra.ViewModel
                         {
                             // This is true only in Broadcasting mode, and the mode itself is also
                             // copied onto the monitor's settings.
-                            bool broadCasteModeCtrlVisibility = ((UIHelpers.IsGeneralPictureMode == PictureSettingMode.Broadcasting) ? true : false);
-                            Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility = UIHelpers.IsGeneralPictureMode;
+                            bool broadCasteModeCtrlVisibility = ((UIHelpers.PictureMode == PictureSettingMode.Broadcasting) ? true : false);
+                            Current.DisplayMonitor.PictureSettingsObj.BroadCasteModeCtrlVisibility = UIHelpers.PictureMode;
                             DisplayMonitor.PictureSettingsObj.UpdatePictureSettingCtrls(UserControls.PictureSettings.Instance,broadCasteModeCtrlVisibility);
                         }
                     }

@@ -30,14 +30,14 @@ namespace AlbeRex.Tests
         public void CalibrationSettingsApplyWritesGammaVerificationPictureModeAndUniformityAttributes()
         {
             IDisposable config = ProgramWall.KeepConfig();
-            PictureSettingMode picture = UIHelpers.IsGeneralPictureMode;
+            PictureSettingMode picture = UIHelpers.PictureMode;
             GammaVerificationStatus gamma = UIHelpers.IsGammaVerification;
             UniformityVerificationSetting verification = UIHelpers.UniVerSetting;
             UniformityProceedSetting proceed = UIHelpers.UniProceedSetting;
             try
             {
                 // The picture mode as StartUp left it; each Apply also saves the uniformity flags held in UIHelpers.
-                UIHelpers.IsGeneralPictureMode = PictureSettingMode.General;
+                UIHelpers.PictureMode = PictureSettingMode.General;
                 CalibrationSettingsView view = new CalibrationSettingsView();
                 view.GammaVerBtnUseSel = GammaVerificationStatus.Use;
                 view.OnGammaVerApplyButtonClick.Execute(null);
@@ -51,7 +51,7 @@ namespace AlbeRex.Tests
                 Assert.Equal("0 true true true", Written());
                 Assert.Equal(GammaVerificationStatus.NotUse, UIHelpers.IsGammaVerification);
 
-                UIHelpers.IsGeneralPictureMode = PictureSettingMode.Broadcasting;
+                UIHelpers.PictureMode = PictureSettingMode.Broadcasting;
                 view.UniVerSel = UniformityVerificationSetting.NotUse;
                 view.UniProceedSel = UniformityProceedSetting.Auto;
                 view.OnUniformityApplyButtonClick.Execute(null);
@@ -61,7 +61,7 @@ namespace AlbeRex.Tests
             finally
             {
                 config.Dispose();
-                UIHelpers.IsGeneralPictureMode = picture;
+                UIHelpers.PictureMode = picture;
                 UIHelpers.IsGammaVerification = gamma;
                 UIHelpers.UniVerSetting = verification;
                 UIHelpers.UniProceedSetting = proceed;

@@ -250,7 +250,7 @@ namespace DorveTra.ViewModel.PictureSettings
         /// <summary>
         ///     Gets & Sets PictureSettingMode value.
         /// </summary>
-        PictureSettingMode _broadCasteModeCtrlVisibility = UIHelpers.IsGeneralPictureMode;
+        PictureSettingMode _broadCasteModeCtrlVisibility = UIHelpers.PictureMode;
         public PictureSettingMode BroadCasteModeCtrlVisibility
         {
             get
