@@ -80,14 +80,14 @@ namespace DorveTra.UserControls
                     // Rounds the peak up to the next multiple of 100. The cast truncates before
                     // the integer division, so 437.2 gives 4, the remainder is non-zero and the
                     // result is 500. Exactly 400.0 stays 400.
-                    int temp = (int)maxLuminance / 100;
+                    int hundreds = (int)maxLuminance / 100;
                     if (!(maxLuminance % 100 == 0))
                     {
-                        maxLuminance = (temp + 1) * 100;
+                        maxLuminance = (hundreds + 1) * 100;
                     }
                     else
                     {
-                        maxLuminance = temp * 100;
+                        maxLuminance = hundreds * 100;
                     }
 
                     // The grid step grows with the range, and one extra step of headroom is added,

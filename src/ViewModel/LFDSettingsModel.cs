@@ -148,9 +148,9 @@ namespace DorveTra.ViewModel
         public int GetNumberOfUnVerifiedMonitors ()
         {
             int ctr = 0;
-            foreach ( MonitorInfoModel lfd1 in this.MonitorCollection )
+            foreach ( MonitorInfoModel monitor in this.MonitorCollection )
             {
-                if ( lfd1.MonitorStatus == Status.NotConnected )
+                if ( monitor.MonitorStatus == Status.NotConnected )
                     ctr++;
             }
 

@@ -24,7 +24,7 @@ namespace DorveTra.MCE.UserControls
             // the bottom centre.
             LinearGradientBrush lin = new LinearGradientBrush(Colors.White, c, new Point(0.5, 0), new Point(0.5, 1));
 
-            path1.Fill = lin;
+            gearPath.Fill = lin;
         }
  
     }
