@@ -17,9 +17,6 @@ namespace DorveTra.MCE.UserControls
         //顏色改變，參數為RGB色階
         public void ColorChange(Color c)
         {
-            // grad is built but never assigned to the brush.
-            GradientStopCollection grad = new GradientStopCollection();
-
             // The points are relative to the path bounds: (0.5,0) is the top centre and (0.5,1) is
             // the bottom centre.
             LinearGradientBrush lin = new LinearGradientBrush(Colors.White, c, new Point(0.5, 0), new Point(0.5, 1));
