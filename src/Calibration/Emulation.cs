@@ -85,7 +85,7 @@ namespace DorveTra.Calibration
             WorkflowCLIWrapper workflow = WorkflowCLIWrapper.GetInstance();
 
             // Set Source without checking for complition                 
-            workflow.MeasureMonitor(Convert.ToInt32(((List<object>)e.Argument)[0], CultureInfo.CurrentCulture), -1, false);           
+            workflow.MeasureMonitor(Convert.ToInt32(((List<object>)e.Argument)[0], CultureInfo.CurrentCulture), StringConstants.DEFAULT_DISPLAY_MODE, false);           
 
             // set the result
             e.Result = ((List<object>)e.Argument)[1];

@@ -348,9 +348,9 @@ namespace DorveTra.MCE
 
                     // NOVATEK2014 panels take the gain offset by 50: a requested 100 is sent as
                     // 150.
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain + 50, ref rGainRet, false, false);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain + 50, ref gGainRet, false, false);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain + 50, ref bGainRet, false, false);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, json_item.RGain + NumericConstants.NonACMNovatek2014Offset, ref rGainRet, false, false);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, json_item.GGain + NumericConstants.NonACMNovatek2014Offset, ref gGainRet, false, false);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, json_item.BGain + NumericConstants.NonACMNovatek2014Offset, ref bGainRet, false, false);
                 }
                 else
                 {
@@ -776,9 +776,9 @@ namespace DorveTra.MCE
                 else if (monitor.SeriesName == "NOVATEK2014")
                 {                    
                     // NOVATEK2014 takes the gain offset by 50, as in the phone path.
-                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain + 50, ref rGainRet, false, false);
-                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain + 50, ref gGainRet, false, false);
-                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain + 50, ref bGainRet, false, false);
+                    if (isRGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.R, data.R_Gain + NumericConstants.NonACMNovatek2014Offset, ref rGainRet, false, false);
+                    if (isGGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.G, data.G_Gain + NumericConstants.NonACMNovatek2014Offset, ref gGainRet, false, false);
+                    if (isBGainDiff) ipWorkflow.HandleFineTuneSliders(false, (int)ColorTypeEnum.B, data.B_Gain + NumericConstants.NonACMNovatek2014Offset, ref bGainRet, false, false);
                 }
                 else
                 {

@@ -55,8 +55,8 @@ namespace DorveTra.ViewModel
 
         private int _matrixRows;
         private int _matrixColumns;
-        private int _maxrows = 15;
-        private int _maxColumns = 15;
+        private int _maxrows = NumericConstants.MAX_POSSIBLE_ROWS;
+        private int _maxColumns = NumericConstants.MAX_POSSIBLE_COLUMNS;
         private string _comPort = string.Empty;
         private readonly byte[] m_iPAddress = new byte[4];
         private int _startingID = 1;
