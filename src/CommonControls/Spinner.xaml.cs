@@ -295,7 +295,7 @@ namespace DorveTra.CommonControls
             // Both sides are rounded to Precision so floating-point drift from repeated steps does
             // not block the last step. The step is added to the raw value and capped at Maximum.
             // For example, Maximum 10 and Steps 3 goes 9 to 10.
-            if (double.TryParse(spinnerText.Text, out result) && Math.Round((double)result, Precision) < Math.Round((double)Maximum, Precision))
+            if (double.TryParse(spinnerText.Text, out result) && Math.Round(result, Precision) < Math.Round(Maximum, Precision))
             {
                 result = Math.Min(result + Steps, Maximum);
                 spinnerText.Text = result.ToString(_valueFormatter, CultureInfo.CurrentCulture);
@@ -308,7 +308,7 @@ namespace DorveTra.CommonControls
             double result = 0;
 
             // This mirrors Increment. The result is floored at Minimum.
-            if (double.TryParse(spinnerText.Text, out result) && Math.Round((double)result, Precision) > Math.Round((double)Minimum, Precision))
+            if (double.TryParse(spinnerText.Text, out result) && Math.Round(result, Precision) > Math.Round(Minimum, Precision))
             {
                 result = Math.Max(result - Steps, Minimum);
                 spinnerText.Text = result.ToString(_valueFormatter, CultureInfo.CurrentCulture);

@@ -40,12 +40,11 @@ namespace DorveTra.ViewModel.Monitors
                         Calibration = new DICOMCalibration();
                         break;
                     case CalibrationType.Gamma:
-                        bool temp = false;
                         // In this combination emulation runs before the gamma calibration. The
                         // gamma calibration follows whatever emulation returns.
                         if (PictureSettingsObj.UniformitySelection == UniformityOption.NotUse && PictureSettingsObj.GammaSelection == GammaOption.GammaCurve && PictureSettingsObj.WBSelection == WhiteBalanceOption.Emulation)
                         {
-                            temp = Emulate(calibratorID);
+                            Emulate(calibratorID);
                         }
 
                         Calibration = new GammaCalibration();
