@@ -226,10 +226,8 @@ namespace DorveTra.ViewModel
                 {
                     // Zeroes the update button margin and leaves a 4-unit left gap on the close
                     // button.
-                    Thickness margin = new Thickness(0, 0, 0, 0);
-                    parentDialog.btnUpdate.Margin = margin;
-                    Thickness margin1 = new Thickness(4, 0, 0, 0);
-                    parentDialog.btnClose.Margin = margin1;
+                    parentDialog.btnUpdate.Margin = new Thickness(0, 0, 0, 0);
+                    parentDialog.btnClose.Margin = new Thickness(4, 0, 0, 0);
                 }
             }
         }
