@@ -13,7 +13,7 @@ using Cal = CalibratorUtilityCLIWrapper.CalibratorUtilityCLIWrapper;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// The sensor choice and the calibration runs (jobs 8-13): the calibration classes' workers as their
+    /// The sensor choice and the calibration runs: the calibration classes' workers as their
     /// BackgroundWorkers run them once the window code has checked the monitor and the sensor.
     /// </summary>
     [Collection("Program statics")]

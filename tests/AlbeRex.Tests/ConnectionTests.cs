@@ -11,7 +11,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Jobs 1, 2, 3 and 5 on the fixture's wall, below the Connection tab and its dialogs. The main window's
+    /// Laying out, verifying, numbering and saving the fixture's wall, below the Connection tab and its dialogs. The main window's
     /// refreshes, the dispatcher and the error boxes these reach are WPF and throw under Mono; the tests check
     /// what the program's code has done before them.
     /// </summary>
@@ -34,7 +34,7 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>
-        /// Job 1: a new first-monitor corner numbers the 2 x 3 wall again from that corner in Z order, and the refresh
+        /// A new first-monitor corner numbers the 2 x 3 wall again from that corner in Z order, and the refresh
         /// the Rows and Columns spinners run resets the monitors for a new verify and keeps that numbering. The models
         /// a larger wall adds cannot be made under Mono (their constructors build WPF values), so the wall here
         /// already holds its six.
@@ -75,7 +75,7 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>
-        /// Job 2: the wall reports each monitor VerifyAll verified through the connection's update callback; the factory
+        /// The wall reports each monitor VerifyAll verified through the connection's update callback; the factory
         /// keeps an ACM monitor's model, now connected, and the callback copies the monitor's settings. Another class
         /// is made, and the selection and status set after, on the dispatcher, which throws under Mono (the verify
         /// worker itself stops earlier, at SetVirtualScreenRects' WinForms screens).
@@ -96,7 +96,7 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>
-        /// Job 3, the ID dialog below its clicks: a left click takes the lowest ID not yet given out, a right click the
+        /// The ID dialog below its clicks: a left click takes the lowest ID not yet given out, a right click the
         /// highest. The clicks find the dialog through the visual tree, and the reorder on Next follows the main
         /// window's tab switch, so neither runs under Mono.
         /// </summary>
@@ -116,7 +116,7 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>
-        /// Job 5: Save writes the settings model, and Open reads the wall size from the file before it creates the wall.
+        /// Save writes the settings model, and Open reads the wall size from the file before it creates the wall.
         /// Open's UIHelpers.Deserialize cannot run under Mono: XmlSerializer makes the model through its constructor,
         /// which needs the main window.
         /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Fine Tune (jobs 17-19): the workers of the tab's and the More dialog's nested FineTuner, which
+    /// Fine Tune: the workers of the tab's and the More dialog's nested FineTuner, which
     /// the sliders and buttons start once their window code has pushed the values into the model.
     /// </summary>
     [Collection("Program statics")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Update Monitor (job 30) on an RS232 wall: UpdateMonitorViewModel (internal) as the dialog
+    /// Update Monitor on an RS232 wall: UpdateMonitorViewModel (internal) as the dialog
     /// drives it once Browse has set the firmware path. The program finds the package's info.txt
     /// two backslash-separated folders above the file, the stand-in two folders up by the system's
     /// separator; on Windows that is one file, here the test writes both.

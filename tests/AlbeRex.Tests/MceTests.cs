@@ -11,7 +11,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Job 31 below the MCE window: Write's worker on the window made without its constructor (its XAML cannot
+    /// Below the MCE window: Write's worker on the window made without its constructor (its XAML cannot
     /// load), and Save and Open, whose buttons hand the grid rows to SaveFile.Write and take them back from
     /// SaveFile.Read (an internal class, called here by reflection with the list overloads the buttons use).
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// The Measure window's panels (jobs 20, 21): their view models' measuring workers and completion
+    /// The Measure window's panels: their view models' measuring workers and completion
     /// handlers, which Start runs once the window code has found the sensor (code 2, the simulated
     /// Eye-One D3). The view models are made without their constructors, whose grid images are WPF
     /// bitmaps; the images are stood in by distinct blank objects.

@@ -9,7 +9,7 @@ using MDC = MDCUtilityCLIWrapper.MDCUtilityCLIWrapper;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// The internal patterns and the Monitor Settings dialog (jobs 22-28). The tabs' workers run on
+    /// The internal patterns and the Monitor Settings dialog. The tabs' workers run on
     /// controls made without their constructors (their XAML cannot load); where a tab's own code
     /// starts by reading its WPF controls, the test makes its wrapper call and checks the program's
     /// part around it.

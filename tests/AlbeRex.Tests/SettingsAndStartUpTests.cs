@@ -7,7 +7,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Job 29: the Calibration Settings view model writes the config file in the program folder (the test
+    /// The Calibration Settings view model writes the config file in the program folder (the test
     /// output folder), under the names StartUp reads; the file is put back afterwards. The Picture Apply also reaches
     /// LFDSettingsModel.Current, which does not construct under Mono, so the picture mode is written here by the other two Apply buttons.
     /// </summary>

@@ -9,7 +9,7 @@ using Xunit;
 namespace AlbeRex.Tests
 {
     /// <summary>
-    /// Jobs 33, 34 and 36 below their windows. The update stand-in reads its manifest beside the program (the
+    /// The update check, About and licence activation below their windows. The update stand-in reads its manifest beside the program (the
     /// test output folder); the licence code makes its key folder under %APPDATA%, pointed here at a temporary
     /// folder. Both are removed afterwards, and the config file that About writes is put back. The stand-in
     /// takes the backslashes of its manifest setting ("Update\manifest.xml") as folder separators.
@@ -51,7 +51,7 @@ namespace AlbeRex.Tests
         }
 
         /// <summary>
-        /// Jobs 33 and 34: About runs the update check against the manifest and shows the newer version, and saves
+        /// About runs the update check against the manifest and shows the newer version, and saves
         /// the start-up check choice.
         /// </summary>
         [Fact]
