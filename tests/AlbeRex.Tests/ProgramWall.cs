@@ -22,7 +22,7 @@ namespace AlbeRex.Tests
 {
     /// <summary>
     /// Test helper shared by the test classes: a wall of 1 x n fresh simulated monitors, numbered 1..n on RS232,
-    /// verified and on, with the sensor attached, and the program's models of it as the connection job leaves them
+    /// verified and on, with the sensor attached, and the program's models of it as connecting and verifying leave them
     /// (LFDSettingsModel.Current holding connected ACM monitor models, the last selected one displayed). Under Mono
     /// the models' constructors and selection setters cannot run (they build WPF values such as Thickness and read
     /// Application.Current, whose reference-copy bodies are empty), so the models are made without them: a monitor
