@@ -81,13 +81,13 @@ namespace DorveTra.ViewModel
                 if(parentDialog != null)
                     progressWindow.Owner = UIHelpers.FindAncestor<DorveTra.GUIHelpers.BasePopupWindow>(parentDialog);
 
-                BackgroundWorker firmwareBackgroundWorker = new BackgroundWorker();
-                firmwareBackgroundWorker.DoWork += ResetUniformityBackgroundWorker_DoWork;
-                firmwareBackgroundWorker.RunWorkerCompleted += ResetUniformityBkgWorker_RunWorkerCompleted;
-                firmwareBackgroundWorker.Disposed += (o, e) => { firmwareBackgroundWorker = null; };
+                BackgroundWorker resetUniformityBackgroundWorker = new BackgroundWorker();
+                resetUniformityBackgroundWorker.DoWork += ResetUniformityBackgroundWorker_DoWork;
+                resetUniformityBackgroundWorker.RunWorkerCompleted += ResetUniformityBkgWorker_RunWorkerCompleted;
+                resetUniformityBackgroundWorker.Disposed += (o, e) => { resetUniformityBackgroundWorker = null; };
                 // The worker must be started before ShowDialog, because ShowDialog blocks this
                 // call until RunWorkerCompleted closes the window.
-                firmwareBackgroundWorker.RunWorkerAsync();
+                resetUniformityBackgroundWorker.RunWorkerAsync();
                 progressWindow.ShowDialog();
             }
         }
