@@ -88,6 +88,38 @@ namespace AlbeRex.Tests
             }
         }
 
+        /// <summary>
+        /// The app closes its side part-way through a frame: inside the JSON, or inside the file that
+        /// the JSON announces. Kept is how many bytes of the frame and file are sent.
+        /// </summary>
+        [Theory]
+        [InlineData(0x01, GainJson, 26)]
+        [InlineData(0x02, "{\"Length\":100}", 30)]
+        public void FrameCutShortByTheClosingClientEndsInDisconnected(byte command, string json, int kept)
+        {
+            SocketServer server = new SocketServer();
+            ManualResetEvent disconnected = new ManualResetEvent(false);
+            server.Disconnected += ip => disconnected.Set();
+            int port = FreePort();
+            server.Start("127.0.0.1", port);
+            try
+            {
+                using (TcpClient client = Connect(port))
+                {
+                    byte[] frame = Frame(command, json);
+                    byte[] sent = new byte[kept];
+                    Array.Copy(frame, sent, Math.Min(kept, frame.Length));
+                    client.GetStream().Write(sent, 0, kept);
+                    client.Client.Shutdown(SocketShutdown.Send);
+                    Assert.True(disconnected.WaitOne(5000), "the server kept waiting for the rest of the frame");
+                }
+            }
+            finally
+            {
+                server.CloseSocket();
+            }
+        }
+
         [Fact]
         public void FileFrameWithZeroLengthIsSkippedAndTheClientStaysConnected()
         {

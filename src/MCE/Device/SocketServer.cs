@@ -153,6 +153,8 @@ namespace DorveTra.MCE.Device
                                     {
                                         tempCash = new byte[10000];
                                         BytesRead = handler.Receive(tempCash, Math.Min(len - alreadyRecived, tempCash.Length), SocketFlags.None);
+                                        // 0 bytes: the client closed before the whole frame came, which ends the connection below.
+                                        if (BytesRead == 0) throw new SocketException((int)SocketError.ConnectionReset);
                                         Array.Copy(tempCash, 0, jsonData, alreadyRecived, BytesRead);
                                         alreadyRecived += BytesRead;
                                     }
@@ -188,6 +190,8 @@ namespace DorveTra.MCE.Device
                                     {
                                         tempCash = new byte[10000];
                                         BytesRead = handler.Receive(tempCash, Math.Min(len - alreadyRecived, tempCash.Length), SocketFlags.None);
+                                        // 0 bytes: the client closed before the whole frame came, which ends the connection below.
+                                        if (BytesRead == 0) throw new SocketException((int)SocketError.ConnectionReset);
                                         Array.Copy(tempCash, 0, jsonData, alreadyRecived, BytesRead);
                                         alreadyRecived += BytesRead;
                                     }
@@ -213,6 +217,8 @@ namespace DorveTra.MCE.Device
                             {
                                 tempCash = new byte[10026];
                                 int iRx = handler.Receive(tempCash, Math.Min(filelength - alreadyRecived_file, tempCash.Length), SocketFlags.None);
+                                // 0 bytes: the client closed before the whole file came.
+                                if (iRx == 0) throw new SocketException((int)SocketError.ConnectionReset);
                                 Array.Copy(tempCash, 0, ReceivedFiles, alreadyRecived_file, iRx);
                                 alreadyRecived_file += iRx;
                             }
@@ -287,9 +293,9 @@ namespace DorveTra.MCE.Device
             }
             catch (Exception e)
             {
-                client.Close();
                 if (Disconnected != null)
                     Disconnected(client.RemoteEndPoint.ToString());
+                client.Close();
                 Logger.Write("Server", "Send", Logger.Level.Error, e.Message);
             }
         }
