@@ -57,16 +57,16 @@ namespace DorveTra.Calibration
                 ctSettingData.X = calibratingPicture.X;
                 ctSettingData.Y = calibratingPicture.Y;
 
-                // Status must be Started before the run. setCalibrationResult only converts
-                // Started into Failed, so other statuses survive a false result.
-                calibratingMonitor.CalibrationObj.CalibrationStatus = CalibrationResult.Started;//For LFD, monitor need not be checked for selection. Hence starting the calibration on need
-                calibratingMonitor.CalibrationObj.IsWBRunValidForICCProfile = false;
-                
-                // Status stays Started when the user declines, since no worker runs to change it.
+                // A declined run leaves the status and the earlier result as they were.
                 if (!ShowPreCalibrationWindow(calibratingMonitor))
                 {                    
                     return ctSettingData.Result;
                 }
+
+                // Status must be Started before the run. setCalibrationResult only converts
+                // Started into Failed, so other statuses survive a false result.
+                calibratingMonitor.CalibrationObj.CalibrationStatus = CalibrationResult.Started;//For LFD, monitor need not be checked for selection. Hence starting the calibration on need
+                calibratingMonitor.CalibrationObj.IsWBRunValidForICCProfile = false;
 
                 List<object> arguments = new List<object>()
                 {

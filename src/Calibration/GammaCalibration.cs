@@ -97,11 +97,6 @@ namespace DorveTra.Calibration
                 gammaCorrection.UseCustomValues = false;
             }
 
-            calibratingMonitor.CalibrationObj.CalibrationStatus = CalibrationResult.Started;
-            // Cleared at the start, and set again only when a verified run finishes without being
-            // cancelled.
-            calibratingMonitor.CalibrationObj.IsGammaRunValidForICCProfile = false;
-
             // An ACM monitor with uniformity off and the gamma curve selected uses the fast mode,
             // which also does white balance, so the targets are loaded even outside broadcasting
             // mode.
@@ -130,6 +125,11 @@ namespace DorveTra.Calibration
             {
                 return gammaCorrection.Result;
             }
+
+            calibratingMonitor.CalibrationObj.CalibrationStatus = CalibrationResult.Started;
+            // Cleared once the run starts, and set again only when a verified run finishes without
+            // being cancelled.
+            calibratingMonitor.CalibrationObj.IsGammaRunValidForICCProfile = false;
 
             // Stored on the monitor only after the user confirms, so a declined run does not
             // change the saved mode; the completed handler reads it from here.

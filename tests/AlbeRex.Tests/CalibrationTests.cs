@@ -63,6 +63,19 @@ namespace AlbeRex.Tests
             Assert.Equal(new[] { 256, 256, 256, 70 }, new[] { panel.rGain, panel.gGain, panel.bGain, panel.Backlight });
         }
 
+        /// <summary>The pre-calibration window is not confirmed (under Mono it cannot open), so no run starts.</summary>
+        [Fact]
+        public void WhiteBalanceRunThatDoesNotStartKeepsTheEarlierResult()
+        {
+            ACMMonitorInfoModel monitor = ProgramWall.Build(1)[0];
+            monitor.CalibrationObj.CalibrationStatus = CalibrationResult.Success;
+            monitor.CalibrationObj.IsWBRunValidForICCProfile = true;
+
+            Assert.False(new ACMWhiteBalance().RunCalibration(monitor, 2));
+            Assert.Equal(CalibrationResult.Success, monitor.CalibrationObj.CalibrationStatus);
+            Assert.True(monitor.CalibrationObj.IsWBRunValidForICCProfile);
+        }
+
         /// <summary>
         /// Targets IDs 1 and 2 are selected; the source, ID 3, is left unselected with a warmer white, and the sensor
         /// is placed on it through the simulation's settings file (beside Wrappers.dll), which is removed afterwards.
@@ -111,10 +124,13 @@ namespace AlbeRex.Tests
             ACMMonitorInfoModel monitor = ProgramWall.Build(1)[0];
             monitor.PictureSettingsObj.GammaCurveStepValue = 48;
             monitor.PictureSettingsObj.RGBGamma = 2.2;
+            // An earlier verified run is kept.
+            monitor.CalibrationObj.CalibrationStatus = CalibrationResult.Success;
+            monitor.CalibrationObj.IsGammaRunValidForICCProfile = true;
 
             Assert.False(new GammaCalibration().RunCalibration(monitor, 2));
-            Assert.Equal(CalibrationResult.Started, monitor.CalibrationObj.CalibrationStatus);
-            Assert.False(monitor.CalibrationObj.IsGammaRunValidForICCProfile);
+            Assert.Equal(CalibrationResult.Success, monitor.CalibrationObj.CalibrationStatus);
+            Assert.True(monitor.CalibrationObj.IsGammaRunValidForICCProfile);
         }
 
         [Fact]
