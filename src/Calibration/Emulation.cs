@@ -114,9 +114,9 @@ namespace DorveTra.Calibration
                 ExceptionManager.HandleException(new Exception(e.Error.Message));
             }
 
-            // A reading under 2800 K or under 50 luminance is rejected as a bad measurement and
-            // the targets stay unchanged; this check still runs when the worker reported an error.
-            if (workflow.GetTemp() < MIN_COLORTEMP || workflow.GetLuminance() < MIN_LUMINANCE)
+            // A failed measurement, or a reading under 2800 K or under 50 luminance, is rejected
+            // as a bad measurement and the targets stay unchanged.
+            if (e.Error != null || workflow.GetTemp() < MIN_COLORTEMP || workflow.GetLuminance() < MIN_LUMINANCE)
             {
                 ACMMessageBox.Show(String.Format(CultureInfo.CurrentCulture, "Measurement is not proper.\nPlease try again."));
                 bCalibResult = false;
