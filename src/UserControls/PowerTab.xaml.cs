@@ -134,23 +134,31 @@ namespace DorveTra.UserControls
                 disp.Dispose();
             }
 
-			///To return the data passed with RunWorkerAsync()
-            var varForeground = (List<object>)e.Result;
-
-            // e.Result is the same list DoWork received, so index 1 is still the requested mode.
-            // If DoWork throws, reading Result raises the exception here.
-            PowerMode varTempPowerValue = (PowerMode)varForeground[1];
-
-            foreach (MonitorInfoModel model in
-                       LFDSettingsModel.Current.MonitorCollection)
+            // A failed power change or read-back leaves the models' mode as it was.
+            if (e.Error != null)
             {
-                // The new mode is applied to connected monitors only: all of them, or just the
-                // selected ones when Apply To is Selected. This matches the filter used in
-                // Apply_Click.
-                if (model.MonitorStatus != Status.NotConnected && ((LFDSettingsModel.Current.PowerApplyTo == MonitorsSelection.Selected && model.IsMonitorSelected) || LFDSettingsModel.Current.PowerApplyTo == MonitorsSelection.All))
+                Logger.Log(e.Error);
+                LFDSettingsModel.Current.ConnectionObj.ResetCallback();
+            }
+            else
+            {
+				///To return the data passed with RunWorkerAsync()
+                var varForeground = (List<object>)e.Result;
+
+                // e.Result is the same list DoWork received, so index 1 is still the requested mode.
+                PowerMode varTempPowerValue = (PowerMode)varForeground[1];
+
+                foreach (MonitorInfoModel model in
+                           LFDSettingsModel.Current.MonitorCollection)
                 {
-                    model.PowerMode = varTempPowerValue;
-                    model.MonitorSettingsText = "Power: " + model.PowerMode.ToString();
+                    // The new mode is applied to connected monitors only: all of them, or just the
+                    // selected ones when Apply To is Selected. This matches the filter used in
+                    // Apply_Click.
+                    if (model.MonitorStatus != Status.NotConnected && ((LFDSettingsModel.Current.PowerApplyTo == MonitorsSelection.Selected && model.IsMonitorSelected) || LFDSettingsModel.Current.PowerApplyTo == MonitorsSelection.All))
+                    {
+                        model.PowerMode = varTempPowerValue;
+                        model.MonitorSettingsText = "Power: " + model.PowerMode.ToString();
+                    }
                 }
             }
       
@@ -206,13 +214,14 @@ namespace DorveTra.UserControls
                         }
                     }
 
-					// A failure in the utility is swallowed, and the completion handler still
-					// shows the requested mode on the models.
+					// A failure in the utility is passed on, so the completion handler leaves the
+					// models' mode as it was.
 					global::MDCUtilityCLIWrapper.MDCUtilityCLIWrapper.GetInstance().ChangePower(
                         LFDSettingsModel.Current.PowerApplyTo == MonitorsSelection.All, (int)varTempPowerValue, varSpinnerValue, ConnectedIDValues);
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
             }
 
@@ -222,8 +231,8 @@ namespace DorveTra.UserControls
 			// VideoWallDataIndex, not set from the requested value. This runs on the worker
 			// thread.
 			lfdSModel.DisplayMonitor.PowerMode = (PowerMode)Convert.ToInt32(varInstance.GetPowerStatus(lfdSModel.DisplayMonitor.VideoWallDataIndex), CultureInfo.CurrentCulture);
-			// Not reached if the read-back above throws, so the callback registered at the start
-			// would stay in place.
+			// Not reached if the change or the read-back above throws; the completion handler
+			// resets the callback then.
 			lfdSModel.ConnectionObj.ResetCallback();
         }
             
