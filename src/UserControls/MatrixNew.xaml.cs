@@ -90,7 +90,9 @@ namespace DorveTra.UserControls
                     }
 
                     // Clearing and re-adding the same monitors raises reset and add notifications,
-                    // so the list rebuilds its item containers in the UniformGrid just sized.
+                    // so the list rebuilds its item containers in the UniformGrid just sized. The
+                    // selection changes this makes are not the user's, so the luminance option stays.
+                    manualSelectionOperation = false;
                     LFDSettingsModel.Current.MonitorCollection.Clear();
 
                     foreach (MonitorInfoModel _model in _monitorCollection)
@@ -98,6 +100,7 @@ namespace DorveTra.UserControls
                         MonitorInfoModel _record = _model;
                         LFDSettingsModel.Current.MonitorCollection.Add(_record);
                     }
+                    manualSelectionOperation = true;
                 }
             }
             catch (Exception ex)
