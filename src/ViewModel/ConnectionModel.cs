@@ -1574,10 +1574,9 @@ namespace DorveTra.ViewModel
             }
             else
             {
-                // Centering uses only the monitor's width and height. The rect's Left and Top are
-                // not added.
-                wnd.Left = (monitor.VirtualScreenRect.Width / 2) - (wnd.Width / 2);
-                wnd.Top = (monitor.VirtualScreenRect.Height / 2) - (wnd.Height / 2);
+                // Centred on the monitor's rect in the virtual screen.
+                wnd.Left = monitor.VirtualScreenRect.Left + (monitor.VirtualScreenRect.Width / 2) - (wnd.Width / 2);
+                wnd.Top = monitor.VirtualScreenRect.Top + (monitor.VirtualScreenRect.Height / 2) - (wnd.Height / 2);
             }
         }
         #endregion
